@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace ZENSANIA.Controls
+{
+    /// <summary>
+    /// Adds nothing to Button, so any difference in look is set outside this class.
+    /// </summary>
+    public class MyAppButton : Button
+	{
+		public MyAppButton()
+		{
+		}
+	}
+}

@@ -1,0 +1,12 @@
+using System.Threading.Tasks;
+
+namespace ZENSANIA.Service.Provider
+{
+    /// <summary>
+    /// Supplies a device identifier for the authentication flow, separate from IDeviceService.
+    /// </summary>
+    public interface IAuthDeviceService
+    {
+        Task<string> GetIdentifier();
+    }
+}
