@@ -1,0 +1,85 @@
+// Part of the stand-in for Xamarin.Forms' Android platform: the UI thread. Everything the app posts
+// to the main thread (BeginInvokeOnMainThread, await continuations, timers) runs here, one at a time.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Threading;
+
+namespace Xamarin.Forms.Platform.Android
+{
+    public sealed class MainLoop : SynchronizationContext
+    {
+        readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
+        readonly Thread thread;
+
+        /// <summary>The loop of the app on screen now.</summary>
+        public static MainLoop Current { get; set; }
+
+        public MainLoop()
+        {
+            thread = Thread.CurrentThread;
+            SetSynchronizationContext(this);
+        }
+
+        /// <summary>Run after every item, so the screen can follow what the item changed.</summary>
+        public Action AfterEach { get; set; }
+
+        /// <summary>Errors that escaped the code run on this loop, as an app crash would report them.</summary>
+        public Action<Exception> OnError { get; set; }
+
+        public bool IsInvokeRequired => Thread.CurrentThread != thread;
+
+        public override void Post(SendOrPostCallback d, object state) => queue.Add(() => d(state));
+
+        public override void Send(SendOrPostCallback d, object state)
+        {
+            if (!IsInvokeRequired)
+            {
+                d(state);
+                return;
+            }
+            using (var done = new ManualResetEventSlim())
+            {
+                queue.Add(() => { try { d(state); } finally { done.Set(); } });
+                done.Wait();
+            }
+        }
+
+        public void BeginInvoke(Action action) => queue.Add(action);
+
+        /// <summary>Runs what is posted until nothing more has come for idleMs.</summary>
+        public void Settle(int idleMs = 300)
+        {
+            var total = Stopwatch.StartNew();
+            while (total.ElapsedMilliseconds < 30000 && queue.TryTake(out var action, idleMs))
+                Run(action);
+        }
+
+        /// <summary>Runs what is posted for the given time, as the user waits.</summary>
+        public void RunFor(TimeSpan time)
+        {
+            var clock = Stopwatch.StartNew();
+            while (clock.Elapsed < time)
+            {
+                var left = time - clock.Elapsed;
+                if (queue.TryTake(out var action, left > TimeSpan.Zero ? left : TimeSpan.Zero))
+                    Run(action);
+            }
+            Settle();
+        }
+
+        public void Run(Action action)
+        {
+            SetSynchronizationContext(this);
+            try
+            {
+                action();
+            }
+            catch (Exception ex)
+            {
+                OnError?.Invoke(ex);
+            }
+            AfterEach?.Invoke();
+        }
+    }
+}
