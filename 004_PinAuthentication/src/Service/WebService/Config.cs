@@ -12,5 +12,10 @@ namespace PinAuthentication.Service.WebService
             UAT = 2,
             Production = 3
         }
+
+        /// <summary>
+        /// Base address of the sign-in service that the PIN pages call.
+        /// </summary>
+        public static string PIN_AUTH_BASE_URL = "http://localhost:5080/PinAuthService";
     }
 }

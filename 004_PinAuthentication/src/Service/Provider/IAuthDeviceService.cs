@@ -1,6 +1,6 @@
 using System.Threading.Tasks;
 
-namespace ZENSANIA.Service.Provider
+namespace PinAuthentication.Service.Provider
 {
     /// <summary>
     /// Supplies a device identifier for the authentication flow, separate from IDeviceService.

@@ -4,7 +4,7 @@ using System.IO;
 using System.Security.Cryptography;
 using System.Text;
 
-namespace ZENSANIA.Encryption
+namespace PinAuthentication.Encryption
 {
     /// <summary>
     /// Produces and reads the OpenSSL "Salted__" format: Base64 of the 8-byte header, the 8-byte

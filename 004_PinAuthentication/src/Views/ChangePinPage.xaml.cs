@@ -1,0 +1,41 @@
+using System;
+using PinAuthentication.Models;
+using PinAuthentication.Service.WebService;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PinAuthentication.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class ChangePinPage : ContentPage
+    {
+        public ChangePinPage()
+        {
+            InitializeComponent();
+        }
+
+        private async void ChangePin_Clicked(object sender, EventArgs e)
+        {
+            if (CurrentPin.EntryText.Length != 4 || NewPin.EntryText.Length != 4)
+            {
+                await AuthAlertPopup.Show(Navigation, Title, "Please enter your current and your new 4-digit PIN");
+                return;
+            }
+            LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Changing PIN...", AuthWebService.ChangePin(AuthSession.Email, CurrentPin.EntryText, NewPin.EntryText));
+            if (result == null)
+            {
+                await AuthAlertPopup.Show(Navigation, Title, "The sign-in service cannot be reached. Please try again later.");
+            }
+            else if (result.Status != 1)
+            {
+                CurrentPin.EntryText = "";
+                await AuthAlertPopup.Show(Navigation, Title, "The current PIN is wrong");
+            }
+            else
+            {
+                await Navigation.PopAsync();
+                await AuthAlertPopup.Show(Navigation, Title, "Your PIN is changed");
+            }
+        }
+    }
+}

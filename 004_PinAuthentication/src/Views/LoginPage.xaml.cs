@@ -1,0 +1,53 @@
+using System;
+using PinAuthentication.DependencyServices;
+using PinAuthentication.Models;
+using PinAuthentication.Service.WebService;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PinAuthentication.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class LoginPage : ContentPage
+    {
+        /// <summary>
+        /// Sign-in with user name and password (the generic login).
+        /// </summary>
+        public LoginPage(bool isNavFromMainPage = false)
+        {
+            InitializeComponent();
+        }
+
+        protected override async void OnAppearing()
+        {
+            base.OnAppearing();
+            await AuthSession.LearnDeviceId();
+        }
+
+        private async void Login_Clicked(object sender, EventArgs e)
+        {
+            if (string.IsNullOrWhiteSpace(UserName.Text) || string.IsNullOrEmpty(Password.Text))
+            {
+                await AuthAlertPopup.Show(Navigation, Title, "Please enter your user name and password");
+                return;
+            }
+            LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Signing in...", AuthWebService.Login(UserName.Text.Trim(), Password.Text));
+            if (result == null)
+            {
+                await AuthAlertPopup.Show(Navigation, Title, "The sign-in service cannot be reached. Please try again later.");
+            }
+            else if (result.Status != 1)
+            {
+                Password.Text = "";
+                await AuthAlertPopup.Show(Navigation, Title, "Invalid user name or password");
+            }
+            else
+            {
+                PinDataModel.IsGenericLogin = true;
+                PinDataModel.IsAuthorized = true;
+                PinDataModel.IsSessionExpired = false;
+                DependencyService.Get<IAuthNavigation>().NavigateToHomePage(result.Token, true);
+            }
+        }
+    }
+}

@@ -1,0 +1,47 @@
+using System;
+using PinAuthentication.DependencyServices;
+using PinAuthentication.Models;
+using PinAuthentication.Service.WebService;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace PinAuthentication.Views
+{
+    [XamlCompilation(XamlCompilationOptions.Compile)]
+    public partial class SetOtpPage : ContentPage
+    {
+        readonly bool isNavFromMainPage;
+
+        public SetOtpPage(bool isNavFromMainPage)
+        {
+            InitializeComponent();
+            this.isNavFromMainPage = isNavFromMainPage;
+            SentTo.Text = "Enter the 6-digit code sent to " + AuthSession.PendingEmail;
+        }
+
+        private async void Verify_Clicked(object sender, EventArgs e)
+        {
+            string otp = Otp.EntryText;
+            if (otp.Length != 6)
+            {
+                await AuthAlertPopup.Show(Navigation, Title, "Please enter the 6-digit code");
+                return;
+            }
+            LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Checking code...", AuthWebService.VerifyOtp(AuthSession.PendingEmail, otp));
+            if (result == null)
+            {
+                await AuthAlertPopup.Show(Navigation, Title, "The sign-in service cannot be reached. Please try again later.");
+            }
+            else if (result.Status != 1)
+            {
+                Otp.EntryText = "";
+                await AuthAlertPopup.Show(Navigation, Title, "Invalid code");
+            }
+            else
+            {
+                AuthSession.RegistrationToken = result.Token;
+                DependencyService.Get<IAuthNavigation>().NavigateToPage("SetPinPage", isNavFromMainPage);
+            }
+        }
+    }
+}

@@ -1,0 +1,48 @@
+using System.Text.Json;
+
+namespace StandIn
+{
+    public static class Servers
+    {
+        public const string Url = "http://localhost:5080";
+
+        /// <summary>The servers, not yet started; Run or StartAsync starts them.</summary>
+        public static WebApplication Build(string[] args)
+        {
+            var builder = WebApplication.CreateBuilder(args);
+            builder.WebHost.UseUrls(Url);
+            builder.Logging.ClearProviders();
+            // Field names go out as the apps spell them.
+            builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
+            var app = builder.Build();
+            var data = Data.Load();
+            PinAuthService.Map(app.MapGroup("/PinAuthService"), data);
+            return app;
+        }
+    }
+
+    /// <summary>The seed data (data.json) and the state the services change.</summary>
+    public sealed class Data
+    {
+        public List<User> Users { get; set; } = new List<User>();
+
+        public static Data Load()
+        {
+            var file = Path.Combine(AppContext.BaseDirectory, "data.json");
+            return JsonSerializer.Deserialize<Data>(File.ReadAllText(file));
+        }
+    }
+
+    public sealed class User
+    {
+        public int Id { get; set; }
+        public string UserName { get; set; }
+        public string Password { get; set; }
+        public string Email { get; set; }
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+        public string Designation { get; set; }
+        public string Location { get; set; }
+        public string Pin { get; set; }
+    }
+}
