@@ -1,4 +1,4 @@
 // Stand-in servers for the services the apps call and that cannot be had here, in one process on
-// http://localhost:5080: the sign-in service (/PinAuthService) and, as they come, the others. Each
+// http://localhost:5080: the sign-in service (/PinAuthService) and the app catalogue (/ZENSANIAService). Each
 // works on in-memory state seeded from data.json.
 StandIn.Servers.Build(args).Run();

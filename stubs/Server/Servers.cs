@@ -17,6 +17,7 @@ namespace StandIn
             var app = builder.Build();
             var data = Data.Load();
             PinAuthService.Map(app.MapGroup("/PinAuthService"), data);
+            Catalogue.Map(app.MapGroup("/ZENSANIAService"), data);
             return app;
         }
     }
@@ -24,7 +25,12 @@ namespace StandIn
     /// <summary>The seed data (data.json) and the state the services change.</summary>
     public sealed class Data
     {
+        public string ServiceUser { get; set; }
+        public string ServicePassword { get; set; }
         public List<User> Users { get; set; } = new List<User>();
+        public List<CatalogueApp> Apps { get; set; } = new List<CatalogueApp>();
+        public List<Comment> Comments { get; set; } = new List<Comment>();
+        public List<AppVersion> AppVersions { get; set; } = new List<AppVersion>();
 
         public static Data Load()
         {
