@@ -144,7 +144,6 @@ namespace ZENSANIA
             {
                 InitializeComponent();
 
-                FlowListView.Init();
                 PinDataModel.ScreenWidth = ScreenWidth;
                 PinDataModel.ScreenHeight = ScreenHeight;
 

@@ -10,6 +10,12 @@ namespace ZENSANIA.Views
         private sealed partial class ap
         {
             /// <summary>
+            /// The elements the template is built under; FindInParents looks up "carousel" in
+            /// their name scopes.
+            /// </summary>
+            internal object[] parentValues;
+
+            /// <summary>
             /// Builds one row of three equal-width preview images; each tap runs a command found on
             /// the carousel's binding context.
             /// </summary>

@@ -8,21 +8,15 @@ using Rg.Plugins.Popup.Services;
 using Rg.Plugins.Popup.Extensions;
 using PinAuthentication;
 using PinAuthentication.Views;
-using ZENSANIA.Services;
 using ZENSANIA.Models.ServiceModel;
-using ZENSANIA.Business;
 using OxyPlot;
 using OxyPlot.Series;
 using OxyPlot.Axes;
 using ZENSANIA.Model;
-using ZENSANIA.UtilityClasses;
 using ZENSANIA.ViewModel;
-using OxyPlot.Xamarin.Forms; 
 using ZENSANIA.Controls;
-using ZENSANIA.ViewModels;
 using Newtonsoft.Json;
 using System.Net.Http;
-using CarouselView.FormsPlugin.Abstractions;
 
 namespace ZENSANIA.Views
 {
@@ -46,6 +40,7 @@ namespace ZENSANIA.Views
             try
             {
                 InitializeComponent();
+                carousel.ItemTemplate = new DataTemplate(() => new ap { parentValues = new object[] { this } }.LoadDataTemplate());
 
                 currentApp = _currentApp;
                 // This self-reference is passed to the view model that OnAppearing rebuilds.

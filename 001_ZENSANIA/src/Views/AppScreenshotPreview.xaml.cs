@@ -1,6 +1,4 @@
-using CarouselView.FormsPlugin.Abstractions;
 using ZENSANIA.Controls;
-using ZENSANIA.Utilities;
 using ZENSANIA.ViewModel;
 using FFImageLoading.Forms;
 using PinAuthentication.Views;

@@ -11,7 +11,6 @@ using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Shapes;
 using ZENSANIA.Models;
-using ZENSANIA.Utility;
 using PinAuthentication.Service;
 using FFImageLoading.Forms;
 

@@ -9,10 +9,8 @@ using ZENSANIA.Views.Base;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using System.Net.Http;
-using ZENSANIA.Data;
 using ZENSANIA.Models;
 using Newtonsoft.Json;
-using PinAuthentication.Helpers;
 
 namespace ZENSANIA.Views
 {
