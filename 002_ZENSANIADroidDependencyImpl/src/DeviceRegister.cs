@@ -13,6 +13,8 @@ namespace ZENSANIA.Droid.DependencyImpl
 
         public DeviceRegister()
         {
+            PrefIsAlreadyRegistered = Forms.Context.GetSharedPreferences("DeviceRegister", FileCreationMode.Private);
+            PrefSetAlreadyRegistered = PrefIsAlreadyRegistered.Edit();
         }
 
         public bool GetDeviceRegister()
@@ -22,7 +24,7 @@ namespace ZENSANIA.Droid.DependencyImpl
 
         public void SetDeviceRegister()
         {
-            PrefSetAlreadyRegistered.PutBoolean("IsAlreadyRegistered", true);
+            PrefSetAlreadyRegistered.PutBoolean("IsAlreadyRegistered", true).Apply();
         }
     }
 }

@@ -1,21 +1,411 @@
 // Stand-in for the Android API (Mono.Android), which only exists on a device: the members that the
-// Android heads call. What it would do to the device it prints as one line "[device] ...".
+// Android heads call. The device's state (installed packages, shared preferences, storage) is kept
+// in files under data/ beside the program; what the device would show the user it prints as one
+// line "[device] ...". The app's own package name and version come from its AndroidManifest.xml.
 using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using Android.App;
+using Android.Content.PM;
+using Android.OS;
+using Android.Views;
+using Newtonsoft.Json;
+
+namespace Java.Lang
+{
+    public class Object
+    {
+    }
+}
+
+namespace Java.IO
+{
+    public class File : Java.Lang.Object
+    {
+        public File(string path)
+        {
+            AbsolutePath = Path.GetFullPath(path);
+        }
+
+        public string AbsolutePath { get; }
+    }
+}
+
+namespace Android.Telephony
+{
+    /// <summary>Only here so that the namespace exists; nothing of it is called.</summary>
+    internal static class Placeholder
+    {
+    }
+}
 
 namespace Android.OS
 {
     public sealed class Bundle
     {
     }
+
+    public interface IBinder
+    {
+    }
+
+    public enum BuildVersionCodes
+    {
+        N = 24,
+        P = 28,
+    }
+
+    public static class Build
+    {
+        public static class VERSION
+        {
+            public static BuildVersionCodes SdkInt => BuildVersionCodes.P;
+        }
+    }
+
+    public static class Environment
+    {
+        public const string DirectoryDownloads = "Download";
+
+        /// <summary>The device's shared storage, with its Download folder.</summary>
+        public static Java.IO.File ExternalStorageDirectory
+        {
+            get
+            {
+                var root = Path.Combine(Device.Folder, "sdcard");
+                Directory.CreateDirectory(Path.Combine(root, DirectoryDownloads));
+                return new Java.IO.File(root);
+            }
+        }
+    }
+
+    /// <summary>Where this stand-in keeps the device's state.</summary>
+    internal static class Device
+    {
+        public static string Folder => Path.Combine(AppContext.BaseDirectory, "data");
+
+        public static Dictionary<string, string> Load(string name)
+        {
+            var file = Path.Combine(Folder, name + ".json");
+            return System.IO.File.Exists(file)
+                ? JsonConvert.DeserializeObject<Dictionary<string, string>>(System.IO.File.ReadAllText(file))
+                : new Dictionary<string, string>();
+        }
+
+        public static void Save(string name, Dictionary<string, string> values)
+        {
+            Directory.CreateDirectory(Folder);
+            System.IO.File.WriteAllText(Path.Combine(Folder, name + ".json"), JsonConvert.SerializeObject(values));
+        }
+
+        public static void Print(string line) => Console.WriteLine("[device] " + line);
+    }
+}
+
+namespace Android.Net
+{
+    public class Uri : Java.Lang.Object
+    {
+        internal string Text;
+        internal string FilePath;
+
+        public static Uri FromFile(Java.IO.File file) => new Uri { Text = "file://" + file.AbsolutePath, FilePath = file.AbsolutePath };
+
+        public static Uri Parse(string text) => new Uri { Text = text };
+
+        public override string ToString() => Text;
+    }
+}
+
+namespace AndroidX.Core.Content
+{
+    public static class FileProvider
+    {
+        public static Android.Net.Uri GetUriForFile(Android.Content.Context context, string authority, Java.IO.File file)
+            => new Android.Net.Uri { Text = "content://" + authority + "/" + Path.GetFileName(file.AbsolutePath), FilePath = file.AbsolutePath };
+    }
+}
+
+namespace Android.Provider
+{
+    public static class Settings
+    {
+        public static class Secure
+        {
+            public const string AndroidId = "android_id";
+
+            /// <summary>The device's identifiers, made once and kept.</summary>
+            public static string GetString(Android.Content.ContentResolver resolver, string name)
+            {
+                var values = Device.Load("settings");
+                if (!values.TryGetValue(name, out var value))
+                {
+                    values[name] = value = Guid.NewGuid().ToString("N").Substring(0, 16);
+                    Device.Save("settings", values);
+                }
+                return value;
+            }
+        }
+    }
+}
+
+namespace Android.Content.PM
+{
+    public enum PackageInfoFlags
+    {
+        Activities = 1,
+    }
+
+    public class PackageInfo
+    {
+        public string PackageName { get; internal set; }
+        public string VersionName { get; internal set; }
+    }
+
+    /// <summary>The packages installed on the device.</summary>
+    public class PackageManager
+    {
+        public class NameNotFoundException : System.Exception
+        {
+            public NameNotFoundException(string name) : base(name)
+            {
+            }
+        }
+
+        internal static Dictionary<string, string> Installed()
+        {
+            var installed = Device.Load("packages");
+            installed[Android.Content.Context.Manifest.Package] = Android.Content.Context.Manifest.Version;
+            return installed;
+        }
+
+        public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
+        {
+            if (packageName == null || !Installed().TryGetValue(packageName, out var version))
+                throw new NameNotFoundException(packageName);
+            return new PackageInfo { PackageName = packageName, VersionName = version };
+        }
+
+        public Android.Content.Intent GetLaunchIntentForPackage(string packageName)
+            => packageName != null && Installed().ContainsKey(packageName) ? new Android.Content.Intent(Android.Content.Intent.ActionMain) { Package = packageName } : null;
+    }
 }
 
 namespace Android.Content
 {
-    public class Context
+    public enum ActivityFlags
     {
-        public static void Print(string line)
+        NewTask = 0x10000000,
+        GrantReadUriPermission = 1,
+    }
+
+    public enum FileCreationMode
+    {
+        Private = 0,
+    }
+
+    public class ContentResolver
+    {
+    }
+
+    public interface ISharedPreferencesEditor
+    {
+        ISharedPreferencesEditor PutBoolean(string key, bool value);
+        void Apply();
+    }
+
+    public interface ISharedPreferences
+    {
+        bool GetBoolean(string key, bool defValue);
+        ISharedPreferencesEditor Edit();
+    }
+
+    /// <summary>Shared preferences kept in a file per name; an editor's changes are saved by Apply.</summary>
+    sealed class SharedPreferences : ISharedPreferences, ISharedPreferencesEditor
+    {
+        readonly string name;
+        readonly Dictionary<string, string> pending = new Dictionary<string, string>();
+
+        public SharedPreferences(string name)
         {
-            Console.WriteLine("[device] " + line);
+            this.name = "prefs-" + name;
+        }
+
+        public bool GetBoolean(string key, bool defValue) => Device.Load(name).TryGetValue(key, out var value) ? bool.Parse(value) : defValue;
+
+        public ISharedPreferencesEditor Edit() => new SharedPreferences(name.Substring(6));
+
+        public ISharedPreferencesEditor PutBoolean(string key, bool value)
+        {
+            pending[key] = value.ToString();
+            return this;
+        }
+
+        public void Apply()
+        {
+            var values = Device.Load(name);
+            foreach (var pair in pending)
+                values[pair.Key] = pair.Value;
+            Device.Save(name, values);
+        }
+    }
+
+    public class Intent : Java.Lang.Object
+    {
+        public const string ActionMain = "android.intent.action.MAIN";
+        public const string ActionView = "android.intent.action.VIEW";
+        public const string ActionInstallPackage = "android.intent.action.INSTALL_PACKAGE";
+        public const string ActionDelete = "android.intent.action.DELETE";
+
+        public Intent(string action)
+        {
+            Action = action;
+        }
+
+        public Intent(string action, Android.Net.Uri uri) : this(action)
+        {
+            Data = uri;
+        }
+
+        public string Action { get; }
+        public Android.Net.Uri Data { get; private set; }
+        public string Type { get; private set; }
+        public string Package { get; set; }
+
+        public Intent SetData(Android.Net.Uri data)
+        {
+            Data = data;
+            return this;
+        }
+
+        public Intent SetFlags(ActivityFlags flags) => this;
+
+        public Intent SetDataAndType(Android.Net.Uri data, string type)
+        {
+            Data = data;
+            Type = type;
+            return this;
+        }
+    }
+
+    public class Context : Java.Lang.Object
+    {
+        public const string InputMethodService = "input_method";
+
+        /// <summary>The app's package name and version, from the AndroidManifest.xml beside the program.</summary>
+        internal static (string Package, string Version) Manifest
+        {
+            get
+            {
+                var file = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+                if (!System.IO.File.Exists(file))
+                    return ("app", "1.0");
+                var root = XDocument.Load(file).Root;
+                XNamespace android = "http://schemas.android.com/apk/res/android";
+                return ((string)root.Attribute("package"), (string)root.Attribute(android + "versionName"));
+            }
+        }
+
+        public Context ApplicationContext => this;
+
+        public string PackageName => Manifest.Package;
+
+        public PackageManager PackageManager { get; } = new PackageManager();
+
+        public ContentResolver ContentResolver { get; } = new ContentResolver();
+
+        public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources();
+
+        public Java.Lang.Object GetSystemService(string name)
+            => name == InputMethodService ? new Android.Views.InputMethods.InputMethodManager() : null;
+
+        public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
+
+        /// <summary>
+        /// The system acting on an intent: the package installer installs the package file it is
+        /// given, a launch intent starts the app, a delete intent removes the package.
+        /// </summary>
+        public void StartActivity(Intent intent)
+        {
+            var installed = Device.Load("packages");
+            switch (intent.Action)
+            {
+                case Intent.ActionInstallPackage:
+                case Intent.ActionView when intent.Type == "application/vnd.android.package-archive":
+                    var words = System.IO.File.Exists(intent.Data?.FilePath) ? System.IO.File.ReadAllText(intent.Data.FilePath).Split() : new string[0];
+                    if (words.Length < 5 || words[0] != "stand-in" || words[1] != "package")
+                    {
+                        Device.Print("package installer: " + intent.Data + " is not a package");
+                        return;
+                    }
+                    installed[words[2]] = words[3];
+                    Device.Save("packages", installed);
+                    Device.Print($"package installer: installed {words[2]} {words[3]}");
+                    return;
+                case Intent.ActionDelete:
+                    var package = intent.Data?.ToString().Replace("package:", "");
+                    if (package != null && installed.Remove(package))
+                        Device.Save("packages", installed);
+                    Device.Print("package installer: uninstalled " + package);
+                    return;
+                case Intent.ActionMain:
+                    Device.Print("started " + intent.Package);
+                    return;
+                default:
+                    Device.Print("start activity " + intent.Action + " " + intent.Data);
+                    return;
+            }
+        }
+    }
+}
+
+namespace Android.Content.Res
+{
+    public class DisplayMetrics
+    {
+        public int WidthPixels => 1080;
+        public int HeightPixels => 1920;
+        public float Density => 3;
+    }
+
+    public class Resources
+    {
+        public DisplayMetrics DisplayMetrics { get; } = new DisplayMetrics();
+    }
+}
+
+namespace Android.Views
+{
+    public class View : Java.Lang.Object
+    {
+        public IBinder WindowToken => null;
+
+        public void ClearFocus()
+        {
+        }
+    }
+
+    public class Window
+    {
+        public View DecorView { get; } = new View();
+    }
+}
+
+namespace Android.Views.InputMethods
+{
+    public enum HideSoftInputFlags
+    {
+        None = 0,
+    }
+
+    public class InputMethodManager : Java.Lang.Object
+    {
+        public bool HideSoftInputFromWindow(IBinder windowToken, HideSoftInputFlags flags)
+        {
+            Device.Print("keyboard hidden");
+            return true;
         }
     }
 }
@@ -23,17 +413,21 @@ namespace Android.Content
 namespace Android.App
 {
     using Android.Content;
-    using Android.OS;
 
     public class Activity : Context
     {
+        public View CurrentFocus => null;
+
+        public Window Window { get; } = new Window();
+
         protected virtual void OnCreate(Bundle savedInstanceState)
         {
         }
 
-        public virtual void Finish()
+        /// <summary>Closes the app's activities, as leaving the app does.</summary>
+        public virtual void FinishAffinity()
         {
-            Print("activity finished: " + GetType().FullName);
+            Device.Print("app closed");
         }
     }
 }

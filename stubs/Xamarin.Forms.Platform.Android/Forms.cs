@@ -51,6 +51,12 @@ namespace Xamarin.Forms.Platform.Android
             Screen = new Screen(application, MainLoop.Current);
         }
 
+        public override void FinishAffinity()
+        {
+            base.FinishAffinity();
+            Screen?.Close();
+        }
+
         /// <summary>
         /// Plays Android starting the activity: OnCreate on the UI thread, then the user's touches as
         /// typed lines from the input, the screen printed after each.
@@ -138,9 +144,9 @@ namespace Xamarin.Forms.Platform.Android
 
         public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
 
-        public void OpenUriAction(Uri uri) => Context.Print("open uri " + uri);
+        public void OpenUriAction(Uri uri) => Console.WriteLine("[device] open " + uri);
 
-        public void QuitApplication() => Context.Print("quit application");
+        public void QuitApplication() => Console.WriteLine("[device] app closed");
 
         public void StartTimer(TimeSpan interval, Func<bool> callback)
         {

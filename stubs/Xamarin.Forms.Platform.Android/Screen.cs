@@ -158,6 +158,7 @@ namespace Xamarin.Forms.Platform.Android
                 foreach (var page in come)
                 {
                     appeared.Add(page);
+                    Nodes(page);
                     page.IsPlatformEnabled = true;
                     page.SendAppearing();
                 }
@@ -262,7 +263,12 @@ namespace Xamarin.Forms.Platform.Android
             if (element is VisualElement visual && !visual.IsVisible)
                 return;
             if (element is VisualElement watch && watched.Add(watch))
+            {
                 watch.FocusChangeRequested += (s, e) => { SetFocus(e.Focus ? watch : null, watch); e.Result = true; };
+                // Scrolling is done at once: the scroll view reports it finished.
+                if (watch is ScrollView scroll)
+                    scroll.ScrollToRequested += (s, e) => ((IScrollViewController)scroll).SendScrollFinished();
+            }
             var node = new Node { Element = element, Depth = depth };
             nodes.Add(node);
             switch (element)
@@ -605,7 +611,7 @@ namespace Xamarin.Forms.Platform.Android
             }
             if (root != null && !root.SendBackButtonPressed())
             {
-                global::Android.Content.Context.Print("back on the first page: activity finished");
+                Console.WriteLine("[device] back on the first page: app closed");
                 Closed = true;
             }
             return null;
