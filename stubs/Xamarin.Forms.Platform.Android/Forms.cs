@@ -142,7 +142,7 @@ namespace Xamarin.Forms.Platform.Android
         public Task<Stream> GetStreamAsync(Uri uri, CancellationToken cancellationToken)
             => Task.FromException<Stream>(new IOException("no image download on the text screen: " + uri));
 
-        public IIsolatedStorageFile GetUserStoreForApplication() => throw new NotSupportedException();
+        public IIsolatedStorageFile GetUserStoreForApplication() => new HostStorage();
 
         public void OpenUriAction(Uri uri) => Console.WriteLine("[device] open " + uri);
 
@@ -159,6 +159,26 @@ namespace Xamarin.Forms.Platform.Android
                     timer.Change(interval, Timeout.InfiniteTimeSpan);
             }), null, interval, Timeout.InfiniteTimeSpan);
         }
+    }
+
+    /// <summary>The app's private storage (the image cache), a folder beside the program.</summary>
+    sealed class HostStorage : IIsolatedStorageFile
+    {
+        static string Full(string path) => Path.Combine(AppContext.BaseDirectory, "data", "store", path);
+
+        public Task CreateDirectoryAsync(string path) => Task.FromResult(Directory.CreateDirectory(Full(path)));
+
+        public Task<bool> GetDirectoryExistsAsync(string path) => Task.FromResult(Directory.Exists(Full(path)));
+
+        public Task<bool> GetFileExistsAsync(string path) => Task.FromResult(File.Exists(Full(path)));
+
+        public Task<DateTimeOffset> GetLastWriteTimeAsync(string path) => Task.FromResult(new DateTimeOffset(File.GetLastWriteTimeUtc(Full(path))));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access)
+            => Task.FromResult<Stream>(new FileStream(Full(path), mode, access));
+
+        public Task<Stream> OpenFileAsync(string path, FileMode mode, FileAccess access, FileShare share)
+            => Task.FromResult<Stream>(new FileStream(Full(path), mode, access, share));
     }
 
     /// <summary>No frames are drawn: every animation jumps to its end.</summary>

@@ -72,8 +72,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 case "tap": said = Step(() => Tap(rest)); break;
                 case "type":
-                    var words = rest.Split(new[] { ' ' }, 2);
-                    said = Step(() => Type(words[0], words.Length > 1 ? words[1] : ""));
+                    said = Step(() => Type(rest));
                     break;
                 case "answer": said = Step(() => Answer(rest)); break;
                 case "back": said = Step(Back); break;
@@ -437,6 +436,16 @@ namespace Xamarin.Forms.Platform.Android
             return !loose && node.Text != null && node.Text.StartsWith("<") && Same(node.Text.Trim('<', '>'));
         }
 
+        static IEnumerable<Element> Descendants(Element element)
+        {
+            foreach (var child in ((IElementController)element).LogicalChildren)
+            {
+                yield return child;
+                foreach (var inner in Descendants(child))
+                    yield return inner;
+            }
+        }
+
         static IEnumerable<Element> Ancestors(Element element)
         {
             for (var e = element.Parent; e != null; e = e.Parent)
@@ -504,6 +513,16 @@ namespace Xamarin.Forms.Platform.Android
                     case View item when item.Parent is SelectableItemsView items && items.SelectionMode != SelectionMode.None:
                         items.SelectedItem = item.BindingContext;
                         return null;
+                    case View item when item.Parent is ItemsView:
+                        // A list item: what its template makes tappable.
+                        var tappable = Descendants(item).OfType<View>().FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
+                        if (tappable != null)
+                        {
+                            foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                                tap.SendTapped(tappable);
+                            return null;
+                        }
+                        break;
                     case Page _:
                         return "not tappable: " + target;
                 }
@@ -517,13 +536,21 @@ namespace Xamarin.Forms.Platform.Android
             return items.GetGlobalIndexOfItem(cell.BindingContext);
         }
 
-        string Type(string target, string text)
+        /// <summary>The entry is named by the longest start of the line that names one (a placeholder may have spaces); the rest is the text.</summary>
+        string Type(string line)
         {
             if (alerts.Count > 0)
                 return "an alert is open: answer it";
-            var input = Find(target) as InputView;
+            var words = line.Split(' ');
+            InputView input = null;
+            var text = "";
+            for (var n = words.Length; n > 0 && input == null; n--)
+            {
+                input = Find(string.Join(" ", words.Take(n))) as InputView;
+                text = string.Join(" ", words.Skip(n));
+            }
             if (input == null)
-                return "no entry: " + target;
+                return "no entry: " + line;
             SetFocus(input, input);
             input.Text = text;
             switch (input)
