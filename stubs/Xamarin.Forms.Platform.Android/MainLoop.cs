@@ -2,11 +2,55 @@
 // to the main thread (BeginInvokeOnMainThread, await continuations, timers) runs here, one at a time.
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.Threading;
 
 namespace Xamarin.Forms.Platform.Android
 {
+    /// <summary>Counts the web requests under way, as .NET reports them.</summary>
+    static class Requests
+    {
+        static int waiting;
+
+        static Requests()
+        {
+            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
+            {
+                if (listener.Name == "HttpHandlerDiagnosticListener")
+                    listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
+                    {
+                        if (e.Key == "System.Net.Http.Request")
+                            Interlocked.Increment(ref waiting);
+                        else if (e.Key == "System.Net.Http.Response")
+                            Interlocked.Decrement(ref waiting);
+                    }));
+            }));
+        }
+
+        public static int Waiting => Volatile.Read(ref waiting);
+
+        sealed class Observer<T> : IObserver<T>
+        {
+            readonly Action<T> next;
+
+            public Observer(Action<T> next)
+            {
+                this.next = next;
+            }
+
+            public void OnNext(T value) => next(value);
+
+            public void OnError(Exception error)
+            {
+            }
+
+            public void OnCompleted()
+            {
+            }
+        }
+    }
+
     public sealed class MainLoop : SynchronizationContext
     {
         readonly BlockingCollection<Action> queue = new BlockingCollection<Action>();
@@ -19,6 +63,7 @@ namespace Xamarin.Forms.Platform.Android
         {
             thread = Thread.CurrentThread;
             SetSynchronizationContext(this);
+            _ = Requests.Waiting;
         }
 
         /// <summary>Run after every item, so the screen can follow what the item changed.</summary>
@@ -47,12 +92,20 @@ namespace Xamarin.Forms.Platform.Android
 
         public void BeginInvoke(Action action) => queue.Add(action);
 
-        /// <summary>Runs what is posted until nothing more has come for idleMs.</summary>
-        public void Settle(int idleMs = 300)
+        /// <summary>
+        /// Runs what is posted until nothing more has come for idleMs and no web request is
+        /// waiting for its answer.
+        /// </summary>
+        public void Settle(int idleMs = 500)
         {
             var total = Stopwatch.StartNew();
-            while (total.ElapsedMilliseconds < 30000 && queue.TryTake(out var action, idleMs))
-                Run(action);
+            while (total.ElapsedMilliseconds < 30000)
+            {
+                if (queue.TryTake(out var action, idleMs))
+                    Run(action);
+                else if (Requests.Waiting == 0)
+                    return;
+            }
         }
 
         /// <summary>Runs what is posted for the given time, as the user waits.</summary>

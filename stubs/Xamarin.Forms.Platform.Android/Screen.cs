@@ -214,7 +214,8 @@ namespace Xamarin.Forms.Platform.Android
 
         static string Toolbar(List<Page> pages)
         {
-            var items = pages.SelectMany(p => p.ToolbarItems).Select(i => "[" + (i.Text ?? FileOf(i.IconImageSource)) + "]").ToList();
+            var items = pages.SelectMany(p => p.ToolbarItems).Select(i => string.IsNullOrEmpty(i.Text) ? FileOf(i.IconImageSource) : i.Text)
+                .Where(t => !string.IsNullOrEmpty(t)).Select(t => "[" + t + "]").ToList();
             return items.Count == 0 ? "" : "   toolbar: " + string.Join(" ", items);
         }
 
@@ -417,11 +418,9 @@ namespace Xamarin.Forms.Platform.Android
                 : string.Equals(s.Trim(), target, level == 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase));
             var element = node.Element;
             var path = target.Split('.');
-            if (path.Length > 1 && !loose)
-            {
-                // Owner.Name: a name inside a control that has a name itself.
-                return NameOf(element) == path[path.Length - 1] && Ancestors(element).Any(a => NameOf(a) == path[0]);
-            }
+            // Owner.Name: a name inside a control that has a name itself.
+            if (path.Length == 2 && !loose && NameOf(element) == path[1] && Ancestors(element).Any(a => NameOf(a) == path[0]))
+                return true;
             if (!loose && NameOf(element) == target)
                 return true;
             switch (element)
