@@ -53,7 +53,6 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
-        N = 24,
         P = 28,
     }
 
@@ -160,7 +159,6 @@ namespace Android.Content.PM
 
     public class PackageInfo
     {
-        public string PackageName { get; internal set; }
         public string VersionName { get; internal set; }
     }
 
@@ -185,7 +183,7 @@ namespace Android.Content.PM
         {
             if (packageName == null || !Installed().TryGetValue(packageName, out var version))
                 throw new NameNotFoundException(packageName);
-            return new PackageInfo { PackageName = packageName, VersionName = version };
+            return new PackageInfo { VersionName = version };
         }
 
         public Android.Content.Intent GetLaunchIntentForPackage(string packageName)
@@ -197,7 +195,6 @@ namespace Android.Content
 {
     public enum ActivityFlags
     {
-        NewTask = 0x10000000,
         GrantReadUriPermission = 1,
     }
 

@@ -22,8 +22,6 @@ namespace Xamarin.Forms
     {
         public static Context Context { get; private set; }
 
-        public static bool IsInitialized { get; private set; }
-
         public static void Init(Context activity, Bundle bundle)
         {
             Context = activity;
@@ -34,7 +32,6 @@ namespace Xamarin.Forms
             Device.SetIdiom(TargetIdiom.Phone);
             DependencyService.Register<ISystemResourcesProvider, HostSystemResources>();
             DependencyService.Register<IDeserializer, HostDeserializer>();
-            IsInitialized = true;
         }
     }
 }

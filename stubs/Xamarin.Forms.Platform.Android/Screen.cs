@@ -40,12 +40,8 @@ namespace Xamarin.Forms.Platform.Android
             MessagingCenter.Subscribe<Page, AlertArguments>(this, Page.AlertSignalName, (page, args) => alerts.Add(args));
             MessagingCenter.Subscribe<Page, ActionSheetArguments>(this, Page.ActionSheetSignalName, (page, args) => alerts.Add(args));
             MessagingCenter.Subscribe<Page, PromptArguments>(this, Page.PromptSignalName, (page, args) => alerts.Add(args));
-            Current = this;
             loop.Run(application.SendStart);
         }
-
-        /// <summary>The screen shown now.</summary>
-        public static Screen Current { get; private set; }
 
         public Application Application { get; }
 
@@ -54,9 +50,6 @@ namespace Xamarin.Forms.Platform.Android
 
         /// <summary>Errors that escaped the app's code (on a device, a crash).</summary>
         public IReadOnlyList<string> Errors => errors;
-
-        /// <summary>Title and message of the pending alert, or null.</summary>
-        public string Alert => alerts.Count == 0 ? null : AlertText(alerts[0]);
 
         /// <summary>Ends the screen, as closing the app does.</summary>
         public void Close() => Closed = true;

@@ -34,7 +34,7 @@ namespace PinAuthentication.Views
             LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Signing in...", AuthWebService.Login(UserName.Text.Trim(), Password.Text));
             if (result == null)
             {
-                await AuthAlertPopup.Show(Navigation, Title, "The sign-in service cannot be reached. Please try again later.");
+                await AuthAlertPopup.ShowUnreachable(Navigation, Title);
             }
             else if (result.Status != 1)
             {

@@ -30,7 +30,7 @@ namespace PinAuthentication.Views
             LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Checking code...", AuthWebService.VerifyOtp(AuthSession.PendingEmail, otp));
             if (result == null)
             {
-                await AuthAlertPopup.Show(Navigation, Title, "The sign-in service cannot be reached. Please try again later.");
+                await AuthAlertPopup.ShowUnreachable(Navigation, Title);
             }
             else if (result.Status != 1)
             {
