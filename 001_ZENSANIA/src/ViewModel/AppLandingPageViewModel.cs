@@ -140,9 +140,9 @@ namespace ZENSANIA.ViewModel
             return allApps;
         }
 
-        public async Task<bool> ReloadUpdatedData()
+        public Task<bool> ReloadUpdatedData()
         {
-            return await Task.FromResult(LoadAppLandingPageLists() != null);
+            return Task.FromResult(LoadAppLandingPageLists() != null);
         }
 
         LandingPageReq LandingRequest(int pageNo)
@@ -185,14 +185,12 @@ namespace ZENSANIA.ViewModel
                 { AppStatus.Installed, "Installed Apps" },
                 { AppStatus.New, "Available Apps" },
             };
+            // Each app's state is asked of the device once.
+            var byStatus = apps.ToLookup(StatusOf);
             var sections = new ObservableCollection<AppListData>();
-            foreach (var status in titles.Keys)
+            foreach (var status in titles.Keys.Where(byStatus.Contains))
             {
-                var list = apps.Where(a => StatusOf(a) == status).ToList();
-                if (list.Count > 0)
-                {
-                    sections.Add(new AppListData { AppPresentStatus = status, Title = titles[status], AppList = list });
-                }
+                sections.Add(new AppListData { AppPresentStatus = status, Title = titles[status], AppList = byStatus[status].ToList() });
             }
             DataItems = sections;
         }
