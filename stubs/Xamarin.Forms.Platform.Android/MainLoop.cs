@@ -2,52 +2,40 @@
 // to the main thread (BeginInvokeOnMainThread, await continuations, timers) runs here, one at a time.
 using System;
 using System.Collections.Concurrent;
-using System.Collections.Generic;
 using System.Diagnostics;
+using System.Diagnostics.Tracing;
 using System.Threading;
 
 namespace Xamarin.Forms.Platform.Android
 {
-    /// <summary>Counts the web requests under way, as .NET reports them.</summary>
-    static class Requests
+    /// <summary>
+    /// Counts the web requests under way, as HttpClient reports them: from the start of a request
+    /// until its answer has been read in full.
+    /// </summary>
+    sealed class Requests : EventListener
     {
         static int waiting;
+        static readonly Requests listener;
 
         static Requests()
         {
-            DiagnosticListener.AllListeners.Subscribe(new Observer<DiagnosticListener>(listener =>
-            {
-                if (listener.Name == "HttpHandlerDiagnosticListener")
-                    listener.Subscribe(new Observer<KeyValuePair<string, object>>(e =>
-                    {
-                        if (e.Key == "System.Net.Http.Request")
-                            Interlocked.Increment(ref waiting);
-                        else if (e.Key == "System.Net.Http.Response")
-                            Interlocked.Decrement(ref waiting);
-                    }));
-            }));
+            listener = new Requests();
         }
 
         public static int Waiting => Volatile.Read(ref waiting);
 
-        sealed class Observer<T> : IObserver<T>
+        protected override void OnEventSourceCreated(EventSource eventSource)
         {
-            readonly Action<T> next;
+            if (eventSource.Name == "System.Net.Http")
+                EnableEvents(eventSource, EventLevel.Informational);
+        }
 
-            public Observer(Action<T> next)
-            {
-                this.next = next;
-            }
-
-            public void OnNext(T value) => next(value);
-
-            public void OnError(Exception error)
-            {
-            }
-
-            public void OnCompleted()
-            {
-            }
+        protected override void OnEventWritten(EventWrittenEventArgs e)
+        {
+            if (e.EventName == "RequestStart")
+                Interlocked.Increment(ref waiting);
+            else if (e.EventName == "RequestStop")
+                Interlocked.Decrement(ref waiting);
         }
     }
 
