@@ -45,7 +45,7 @@ namespace Xamarin.Forms.Platform.Android
         readonly Thread thread;
 
         /// <summary>The loop of the app on screen now.</summary>
-        public static MainLoop Current { get; set; }
+        public static new MainLoop Current { get; set; }
 
         public MainLoop()
         {
