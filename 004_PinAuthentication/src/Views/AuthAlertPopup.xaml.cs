@@ -57,11 +57,6 @@ namespace PinAuthentication.Views
             return navigation.PushPopupAsync(new AuthAlertPopup(heading, null, content, null, "OK", 0, true));
         }
 
-        internal static Task ShowUnreachable(INavigation navigation, string heading)
-        {
-            return Show(navigation, heading, "The sign-in service cannot be reached. Please try again later.");
-        }
-
         /// <summary>
         /// Back and taps outside do not close the alert.
         /// </summary>

@@ -1,3 +1,4 @@
+using System;
 using System.Threading.Tasks;
 using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
@@ -31,6 +32,30 @@ namespace PinAuthentication.Views
             {
                 await navigation.PopPopupAsync();
             }
+        }
+
+        /// <summary>
+        /// Asks the sign-in service with the spinner shown and returns an accepted answer. Otherwise
+        /// the user is told why (the service not reached, or the refusal given, after refused has
+        /// run) and the result is null.
+        /// </summary>
+        internal static async Task<LoginDetails> Ask(INavigation navigation, string heading, string message, Task<LoginDetails> work, string refusal, Action refused = null)
+        {
+            LoginDetails result = await Run(navigation, message, work);
+            if (result == null)
+            {
+                await AuthAlertPopup.Show(navigation, heading, "The sign-in service cannot be reached. Please try again later.");
+            }
+            else if (result.Status != 1)
+            {
+                refused?.Invoke();
+                await AuthAlertPopup.Show(navigation, heading, refusal);
+            }
+            else
+            {
+                return result;
+            }
+            return null;
         }
 
         /// <summary>

@@ -21,17 +21,8 @@ namespace PinAuthentication.Views
                 await AuthAlertPopup.Show(Navigation, Title, "Please enter your current and your new 4-digit PIN");
                 return;
             }
-            LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Changing PIN...", AuthWebService.ChangePin(AuthSession.Email, CurrentPin.EntryText, NewPin.EntryText));
-            if (result == null)
-            {
-                await AuthAlertPopup.ShowUnreachable(Navigation, Title);
-            }
-            else if (result.Status != 1)
-            {
-                CurrentPin.EntryText = "";
-                await AuthAlertPopup.Show(Navigation, Title, "The current PIN is wrong");
-            }
-            else
+            LoginDetails result = await AuthLoadingPopup.Ask(Navigation, Title, "Changing PIN...", AuthWebService.ChangePin(AuthSession.Email, CurrentPin.EntryText, NewPin.EntryText), "The current PIN is wrong", () => CurrentPin.EntryText = "");
+            if (result != null)
             {
                 await Navigation.PopAsync();
                 await AuthAlertPopup.Show(Navigation, Title, "Your PIN is changed");

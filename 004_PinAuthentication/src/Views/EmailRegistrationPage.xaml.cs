@@ -27,16 +27,8 @@ namespace PinAuthentication.Views
                 await AuthAlertPopup.Show(Navigation, Title, "Please enter your e-mail address");
                 return;
             }
-            LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Sending code...", AuthWebService.RegisterEmail(email));
-            if (result == null)
-            {
-                await AuthAlertPopup.ShowUnreachable(Navigation, Title);
-            }
-            else if (result.Status != 1)
-            {
-                await AuthAlertPopup.Show(Navigation, Title, "Please enter a valid e-mail address");
-            }
-            else
+            LoginDetails result = await AuthLoadingPopup.Ask(Navigation, Title, "Sending code...", AuthWebService.RegisterEmail(email), "Please enter a valid e-mail address");
+            if (result != null)
             {
                 AuthSession.PendingEmail = email;
                 DependencyService.Get<IAuthNavigation>().NavigateToPage("SetOtpPage", isNavFromMainPage);

@@ -31,17 +31,8 @@ namespace PinAuthentication.Views
                 await AuthAlertPopup.Show(Navigation, Title, "Please enter your user name and password");
                 return;
             }
-            LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Signing in...", AuthWebService.Login(UserName.Text.Trim(), Password.Text));
-            if (result == null)
-            {
-                await AuthAlertPopup.ShowUnreachable(Navigation, Title);
-            }
-            else if (result.Status != 1)
-            {
-                Password.Text = "";
-                await AuthAlertPopup.Show(Navigation, Title, "Invalid user name or password");
-            }
-            else
+            LoginDetails result = await AuthLoadingPopup.Ask(Navigation, Title, "Signing in...", AuthWebService.Login(UserName.Text.Trim(), Password.Text), "Invalid user name or password", () => Password.Text = "");
+            if (result != null)
             {
                 PinDataModel.IsGenericLogin = true;
                 PinDataModel.IsAuthorized = true;

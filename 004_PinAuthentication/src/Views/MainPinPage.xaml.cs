@@ -42,17 +42,8 @@ namespace PinAuthentication.Views
                 await AuthAlertPopup.Show(Navigation, Title, "No PIN is set on this device. Please register.");
                 return;
             }
-            LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Signing in...", AuthWebService.PinLogin(email, pin));
-            if (result == null)
-            {
-                await AuthAlertPopup.ShowUnreachable(Navigation, Title);
-            }
-            else if (result.Status != 1)
-            {
-                Pin.EntryText = "";
-                await AuthAlertPopup.Show(Navigation, Title, "Invalid PIN");
-            }
-            else
+            LoginDetails result = await AuthLoadingPopup.Ask(Navigation, Title, "Signing in...", AuthWebService.PinLogin(email, pin), "Invalid PIN", () => Pin.EntryText = "");
+            if (result != null)
             {
                 PinDataModel.IsGenericLogin = false;
                 PinDataModel.IsAuthorized = true;

@@ -27,17 +27,8 @@ namespace PinAuthentication.Views
                 await AuthAlertPopup.Show(Navigation, Title, "Please enter the 6-digit code");
                 return;
             }
-            LoginDetails result = await AuthLoadingPopup.Run(Navigation, "Checking code...", AuthWebService.VerifyOtp(AuthSession.PendingEmail, otp));
-            if (result == null)
-            {
-                await AuthAlertPopup.ShowUnreachable(Navigation, Title);
-            }
-            else if (result.Status != 1)
-            {
-                Otp.EntryText = "";
-                await AuthAlertPopup.Show(Navigation, Title, "Invalid code");
-            }
-            else
+            LoginDetails result = await AuthLoadingPopup.Ask(Navigation, Title, "Checking code...", AuthWebService.VerifyOtp(AuthSession.PendingEmail, otp), "Invalid code", () => Otp.EntryText = "");
+            if (result != null)
             {
                 AuthSession.RegistrationToken = result.Token;
                 DependencyService.Get<IAuthNavigation>().NavigateToPage("SetPinPage", isNavFromMainPage);
