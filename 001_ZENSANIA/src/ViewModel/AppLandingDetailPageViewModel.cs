@@ -134,20 +134,6 @@ namespace ZENSANIA.ViewModel
         {
         }
 
-        static int UserId
-        {
-            get
-            {
-                var user = DataModel.userdetails;
-                return user == null || string.IsNullOrEmpty(user.Table[0].User_ID) ? 0 : Convert.ToInt32(user.Table[0].User_ID);
-            }
-        }
-
-        static string DeviceOS
-        {
-            get { return Device.RuntimePlatform == "iOS" ? "iOS" : "Android"; }
-        }
-
         /// <summary>
         /// Loads the details and the rating graph, and shows them.
         /// </summary>

@@ -152,9 +152,9 @@ namespace ZENSANIA.ViewModel
             {
                 mobileAttributes =
                 {
-                    UserId = string.IsNullOrEmpty(user.Table[0].User_ID) ? 0 : Convert.ToInt32(user.Table[0].User_ID),
+                    UserId = UserId,
                     DeviceType = Device.Idiom == TargetIdiom.Phone ? "Phone" : "Tab",
-                    DeviceOS = Device.RuntimePlatform == "iOS" ? "iOS" : "Android",
+                    DeviceOS = DeviceOS,
                     UserDesignation = Convert.ToInt32(user.Table[0].User_Designation),
                     PageNo = pageNo,
                     SessionID = user.Table1[0].SessionID,
@@ -215,7 +215,7 @@ namespace ZENSANIA.ViewModel
             var found = await WebServiceMethods.SearchApps(new SearchAppsReq
             {
                 SearchApp = Searchedtext.Trim(),
-                AppOS = Device.RuntimePlatform == "iOS" ? "iOS" : "Android"
+                AppOS = DeviceOS
             }) ?? new List<Apps>();
             SearchedAppLandingLists.Clear();
             foreach (var app in found)
@@ -244,12 +244,11 @@ namespace ZENSANIA.ViewModel
         /// </summary>
         public async Task<int> CheckAppVersion()
         {
-            var user = DataModel.userdetails;
             return await WebServiceMethods.CheckAppVersionAsync(new AppUpdate
             {
-                UserId = string.IsNullOrEmpty(user.Table[0].User_ID) ? 0 : Convert.ToInt32(user.Table[0].User_ID),
+                UserId = UserId,
                 CurrentVersion = App.AppVersionName,
-                Device_OS = Device.RuntimePlatform == "iOS" ? "iOS" : "Android"
+                Device_OS = DeviceOS
             });
         }
 

@@ -1,7 +1,9 @@
+using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using Xamarin.Forms;
+using ZENSANIA.Model;
 
 namespace ZENSANIA.ViewModel
 {
@@ -31,6 +33,23 @@ namespace ZENSANIA.ViewModel
             field = value;
             OnPropertyChanged(propertyName);
             return true;
+        }
+
+        /// <summary>
+        /// The signed-in user's id; 0 for a guest.
+        /// </summary>
+        protected static int UserId
+        {
+            get
+            {
+                var user = DataModel.userdetails;
+                return user == null || string.IsNullOrEmpty(user.Table[0].User_ID) ? 0 : Convert.ToInt32(user.Table[0].User_ID);
+            }
+        }
+
+        protected static string DeviceOS
+        {
+            get { return Device.RuntimePlatform == "iOS" ? "iOS" : "Android"; }
         }
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = "")

@@ -103,16 +103,15 @@ namespace ZENSANIA.ViewModel
                 return;
             }
             var info = DataModel.AppLandingdetailPageData.Table[0];
-            int userId = Convert.ToInt32(DataModel.userdetails.Table[0].User_ID);
             bool saved;
             if (_isEditComment)
             {
                 var request = new EditCommentAPIReq();
-                request.appReview.UserId = userId;
+                request.appReview.UserId = UserId;
                 request.appReview.CommentId = _commentId;
                 request.appReview.AppId = info.AppID;
                 request.appReview.Comment = Comment ?? "";
-                request.appReview.DeviceOS = Device.RuntimePlatform == "iOS" ? "iOS" : "Android";
+                request.appReview.DeviceOS = DeviceOS;
                 request.appReview.UserRating = Rating;
                 saved = await WebServiceMethods.EditComment(request) == "Success";
             }
@@ -120,7 +119,7 @@ namespace ZENSANIA.ViewModel
             {
                 string commentId = await WebServiceMethods.SendComments(new CommentsSend
                 {
-                    UserId = userId,
+                    UserId = UserId,
                     AppDetailsId = info.AppDetailsID,
                     Comment = Comment ?? "",
                     UserRating = Rating.ToString()

@@ -80,7 +80,7 @@ namespace ZENSANIA.ViewModel
                     return;
                 }
                 var request = new DeleteCommentsReq { NTLoginID = DataModel.userdetails.Table[0].User_GlobalID };
-                request.appReview.DeviceOS = Device.RuntimePlatform == "iOS" ? "iOS" : "Android";
+                request.appReview.DeviceOS = DeviceOS;
                 request.appReview.AppId = DataModel.AppLandingdetailPageData.Table[0].AppID;
                 request.appReview.CommentId = comment.CommentsID;
                 if (await WebServiceMethods.DeleteComments(request) == "Success")
