@@ -227,12 +227,14 @@ namespace Android.Content
 
         public SharedPreferences(string name)
         {
-            this.name = "prefs-" + name;
+            this.name = name;
         }
 
-        public bool GetBoolean(string key, bool defValue) => Device.Load(name).TryGetValue(key, out var value) ? bool.Parse(value) : defValue;
+        string File => "prefs-" + name;
 
-        public ISharedPreferencesEditor Edit() => new SharedPreferences(name.Substring(6));
+        public bool GetBoolean(string key, bool defValue) => Device.Load(File).TryGetValue(key, out var value) ? bool.Parse(value) : defValue;
+
+        public ISharedPreferencesEditor Edit() => new SharedPreferences(name);
 
         public ISharedPreferencesEditor PutBoolean(string key, bool value)
         {
@@ -242,10 +244,10 @@ namespace Android.Content
 
         public void Apply()
         {
-            var values = Device.Load(name);
+            var values = Device.Load(File);
             foreach (var pair in pending)
                 values[pair.Key] = pair.Value;
-            Device.Save(name, values);
+            Device.Save(File, values);
         }
     }
 
@@ -291,19 +293,18 @@ namespace Android.Content
     {
         public const string InputMethodService = "input_method";
 
-        /// <summary>The app's package name and version, from the AndroidManifest.xml beside the program.</summary>
-        internal static (string Package, string Version) Manifest
+        static readonly Lazy<(string Package, string Version)> manifest = new Lazy<(string Package, string Version)>(() =>
         {
-            get
-            {
-                var file = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
-                if (!System.IO.File.Exists(file))
-                    return ("app", "1.0");
-                var root = XDocument.Load(file).Root;
-                XNamespace android = "http://schemas.android.com/apk/res/android";
-                return ((string)root.Attribute("package"), (string)root.Attribute(android + "versionName"));
-            }
-        }
+            var file = Path.Combine(AppContext.BaseDirectory, "AndroidManifest.xml");
+            if (!System.IO.File.Exists(file))
+                return ("app", "1.0");
+            var root = XDocument.Load(file).Root;
+            XNamespace android = "http://schemas.android.com/apk/res/android";
+            return ((string)root.Attribute("package"), (string)root.Attribute(android + "versionName"));
+        });
+
+        /// <summary>The app's package name and version, from the AndroidManifest.xml beside the program, read once.</summary>
+        internal static (string Package, string Version) Manifest => manifest.Value;
 
         public Context ApplicationContext => this;
 
