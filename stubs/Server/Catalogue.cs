@@ -21,10 +21,10 @@ namespace StandIn
         public static void Map(RouteGroupBuilder group, Data data)
         {
             // Every call but the package files carries the service's Basic credentials.
+            var expected = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(data.ServiceUser + ":" + data.ServicePassword));
             group.AddEndpointFilter(async (context, next) =>
             {
                 var http = context.HttpContext;
-                var expected = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(data.ServiceUser + ":" + data.ServicePassword));
                 if (!http.Request.Path.Value.Contains("/files/") && !http.Request.Path.Value.EndsWith("/ForceUpdateByAppName")
                     && http.Request.Headers.Authorization.ToString() != expected)
                     return Results.Unauthorized();

@@ -70,7 +70,7 @@ namespace StandIn
                         || !string.Equals(email, r.Email, StringComparison.OrdinalIgnoreCase) || !IsPin(r.Pin))
                         return failed;
                     registrations.Remove(r.RegistrationToken);
-                    var user = data.Users.FirstOrDefault(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase));
+                    var user = ByEmail(data, email);
                     if (user == null)
                     {
                         user = new User { Id = data.Users.Max(u => u.Id) + 1, Email = email, FirstName = email.Split('@')[0], LastName = "", Designation = "1", Location = "" };
@@ -85,7 +85,7 @@ namespace StandIn
             {
                 lock (gate)
                 {
-                    var user = data.Users.FirstOrDefault(u => string.Equals(u.Email, r.Email, StringComparison.OrdinalIgnoreCase));
+                    var user = ByEmail(data, r.Email);
                     return user != null && user.Pin != null && user.Pin == r.Pin ? Issue(user) : failed;
                 }
             });
@@ -103,7 +103,7 @@ namespace StandIn
             {
                 lock (gate)
                 {
-                    var user = data.Users.FirstOrDefault(u => string.Equals(u.Email, r.Email, StringComparison.OrdinalIgnoreCase));
+                    var user = ByEmail(data, r.Email);
                     if (user == null || user.Pin == null || user.Pin != r.Pin || !IsPin(r.NewPin))
                         return failed;
                     user.Pin = r.NewPin;
@@ -111,6 +111,9 @@ namespace StandIn
                 }
             });
         }
+
+        static User ByEmail(Data data, string email) =>
+            data.Users.FirstOrDefault(u => string.Equals(u.Email, email, StringComparison.OrdinalIgnoreCase));
 
         static bool IsPin(string pin) => pin != null && Regex.IsMatch(pin, "^[0-9]{4}$");
 

@@ -499,8 +499,7 @@ namespace Xamarin.Forms.Platform.Android
                         list.NotifyRowTapped(IndexOf(list, cell), cell);
                         return null;
                     case View view when view.GestureRecognizers.OfType<TapGestureRecognizer>().Any():
-                        foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
-                            tap.SendTapped(view);
+                        SendTaps(view);
                         return null;
                     case View item when item.Parent is SelectableItemsView items && items.SelectionMode != SelectionMode.None:
                         items.SelectedItem = item.BindingContext;
@@ -510,8 +509,7 @@ namespace Xamarin.Forms.Platform.Android
                         var tappable = Descendants(item).OfType<View>().FirstOrDefault(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any());
                         if (tappable != null)
                         {
-                            foreach (var tap in tappable.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
-                                tap.SendTapped(tappable);
+                            SendTaps(tappable);
                             return null;
                         }
                         break;
@@ -520,6 +518,12 @@ namespace Xamarin.Forms.Platform.Android
                 }
             }
             return "not tappable: " + target;
+        }
+
+        static void SendTaps(View view)
+        {
+            foreach (var tap in view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList())
+                tap.SendTapped(view);
         }
 
         static int IndexOf(ListView list, Cell cell)
