@@ -37,14 +37,14 @@ namespace Tests
             return screen;
         }
 
-        static Screen StartSignedIn()
+        static Screen StartSignedIn(string user = "ravi.kumar", string password = "Welcome2")
         {
             var screen = StartAsGuest();
             screen.Do("menu");
             screen.Do("tap Login");
             screen.Do("tap Login with user name");
-            screen.Do("type UserName ravi.kumar");
-            screen.Do("type Password Welcome2");
+            screen.Do("type UserName " + user);
+            screen.Do("type Password " + password);
             Assert.Contains("Available Apps", screen.Do("tap LOGIN"));
             return screen;
         }
@@ -55,8 +55,8 @@ namespace Tests
             var screen = Start();
             var shown = screen.Render();
             Assert.Contains("- Available Apps", shown);
-            Assert.Contains("- Fentavio IT Help", shown);
-            Assert.Contains("- Talent News", shown);
+            Assert.Contains("- <ithelp-logo.png>\n      Fentavio IT Help", shown);
+            Assert.Contains("- <talentnews-logo.png>\n      Talent News", shown);
             Assert.Contains("Update Available", shown);
 
             Assert.Contains("[SKIP]", screen.Do("tap Not Now"));
@@ -77,7 +77,7 @@ namespace Tests
             var screen = StartAsGuest();
             var shown = screen.Do("type Search by app name ace");
             Assert.Contains("Search results (1)", shown);
-            Assert.Contains("- Fentavio ACE", shown);
+            Assert.Contains("- <ace-logo.png>\n      Fentavio ACE", shown);
             Assert.DoesNotContain("Fentavio IT Help", shown);
 
             Assert.Contains("No apps found for \"payroll\"", screen.Do("type Search by app name payroll"));
@@ -116,6 +116,21 @@ namespace Tests
             screen.Do("tap Open");
             Assert.Contains("[device] started com.fentavio.expenses", Server.Output);
             Assert.Contains("- Installed Apps", screen.Do("back"));
+        }
+
+        [Fact]
+        public void MyAppsUpdatesAnAppAndMovesItToRecentlyUpdated()
+        {
+            var screen = StartSignedIn("anna.meier", "Welcome1");
+            screen.Do("menu");
+            Assert.Contains("Updates Pending (2)", screen.Do("tap My Apps"));
+            screen.Do("tap Update");
+            screen.Wait(5);
+            Assert.Contains("[device] package installer: installed com.fentavio.ace 3.0.1", Server.Output);
+            var shown = screen.Render();
+            Assert.Contains("Updates Pending (1)", shown);
+            Assert.Contains("Recently Updated (1)", shown);
+            Assert.Contains("- Installed Apps\n      - <ace-logo.png>", screen.Do("back"));
         }
 
         [Fact]
@@ -165,7 +180,11 @@ namespace Tests
             screen.Do("tap Read all reviews");
             screen.Do("tap Edit");
             screen.Do("tap Star2");
-            screen.Do("tap SUBMIT");
+            screen.Do("type Review Shorter now.");
+            shown = screen.Do("tap SUBMIT");
+            Assert.Contains("page: Reviews", shown);
+            Assert.Contains("2 stars", shown);
+            Assert.Contains("Shorter now.", shown);
             screen.Do("back");
             Assert.Contains("2 of 5  (1 reviews)", screen.Render());
 

@@ -341,6 +341,13 @@ namespace Android.Content
                     installed[words[2]] = words[3];
                     Device.Save("packages", installed);
                     Device.Print($"package installer: installed {words[2]} {words[3]}");
+                    // The installer is an activity over the app's: the app's pauses while it runs
+                    // and resumes once the user is back from it.
+                    if (this is Activity activity)
+                    {
+                        activity.OnPause();
+                        System.Threading.SynchronizationContext.Current?.Post(_ => activity.OnResume(), null);
+                    }
                     return;
                 case Intent.ActionDelete:
                     var package = intent.Data?.ToString().Replace("package:", "");
@@ -419,6 +426,14 @@ namespace Android.App
         public Window Window { get; } = new Window();
 
         protected virtual void OnCreate(Bundle savedInstanceState)
+        {
+        }
+
+        protected internal virtual void OnPause()
+        {
+        }
+
+        protected internal virtual void OnResume()
         {
         }
 

@@ -20,6 +20,9 @@ namespace StandIn
 
         public static void Map(RouteGroupBuilder group, Data data)
         {
+            lock (gate)
+                foreach (var install in data.Installs)
+                    installs[(install.UserId, install.AppId)] = install.Version;
             // Every call but the package files carries the service's Basic credentials.
             var expected = "Basic " + Convert.ToBase64String(System.Text.Encoding.ASCII.GetBytes(data.ServiceUser + ":" + data.ServicePassword));
             group.AddEndpointFilter(async (context, next) =>
@@ -69,7 +72,7 @@ namespace StandIn
                     ["Table"] = new JsonArray(apps.Select(a => (JsonNode)new JsonObject
                     {
                         ["App_ID"] = a.AppId.ToString(),
-                        ["App_logo"] = null,
+                        ["App_logo"] = LogoOf(a),
                         ["APP_OS"] = a.OS,
                         ["APP_TITLE"] = a.Title,
                         ["APP_SIZE"] = a.Size,
@@ -104,7 +107,7 @@ namespace StandIn
                         ["AppID"] = app.AppId,
                         ["AppDetailsID"] = DetailsId(app),
                         ["AppTittle"] = app.Title,
-                        ["App_Logo"] = null,
+                        ["App_Logo"] = LogoOf(app),
                         ["AppKeyfeatures"] = app.KeyFeatures,
                         ["AboutApp"] = app.About,
                         ["AppSize"] = app.Size,
@@ -172,7 +175,7 @@ namespace StandIn
                         ["App_OS"] = a.OS,
                         ["App_Title"] = a.Title,
                         ["ImageLogo"] = null,
-                        ["App_Logo"] = null,
+                        ["App_Logo"] = LogoOf(a),
                         ["App_Description"] = a.About,
                         ["App_KeyFeatures"] = a.KeyFeatures,
                         ["App_CurrentVersion"] = a.Version,
@@ -278,6 +281,9 @@ namespace StandIn
 
             group.MapGet("/files/{name}", (string name) =>
             {
+                // Logos and screenshots: a blank placeholder image.
+                if (data.Apps.Any(a => a.Logo == name || a.Screenshots.Any(s => s.EndsWith("/" + name))))
+                    return Results.File(BlankImage, "image/png", name);
                 var app = data.Apps.FirstOrDefault(a => FileOf(a) == name);
                 if (app == null)
                     return Results.NotFound();
@@ -295,6 +301,11 @@ namespace StandIn
         static int DetailsId(CatalogueApp app) => 1000 + app.AppId;
 
         static string FileOf(CatalogueApp app) => $"{app.PackageName}-{app.Version}.apk";
+
+        static string LogoOf(CatalogueApp app) => $"{Servers.Url}/ZENSANIAService/files/{app.Logo}";
+
+        /// <summary>A 1x1 PNG.</summary>
+        static readonly byte[] BlankImage = Convert.FromBase64String("iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==");
 
         static string UrlOf(CatalogueApp app) => app.IsOnStore == 1 ? app.StoreUrl : $"{Servers.Url}/ZENSANIAService/files/{FileOf(app)}";
 
@@ -338,6 +349,7 @@ namespace StandIn
     public sealed class CatalogueApp
     {
         public int AppId { get; set; }
+        public string Logo { get; set; }
         public string Title { get; set; }
         public string OS { get; set; }
         public string Version { get; set; }
@@ -366,6 +378,14 @@ namespace StandIn
         public int Rating { get; set; }
         public string Text { get; set; }
         public string CreatedOn { get; set; }
+    }
+
+    /// <summary>A user's installed version of an app, as UpdateUserAppStatus records it.</summary>
+    public sealed class Install
+    {
+        public int UserId { get; set; }
+        public int AppId { get; set; }
+        public string Version { get; set; }
     }
 
     public sealed class AppVersion

@@ -31,6 +31,7 @@ namespace StandIn
         public List<CatalogueApp> Apps { get; set; } = new List<CatalogueApp>();
         public List<Comment> Comments { get; set; } = new List<Comment>();
         public List<AppVersion> AppVersions { get; set; } = new List<AppVersion>();
+        public List<Install> Installs { get; set; } = new List<Install>();
 
         public static Data Load()
         {

@@ -48,6 +48,12 @@ namespace Xamarin.Forms.Platform.Android
             Screen = new Screen(application, MainLoop.Current);
         }
 
+        // As Xamarin.Forms' fragments do, the page shown disappears while another activity covers
+        // this one and appears again when it is back.
+        protected override void OnPause() => Screen?.CurrentPage?.SendDisappearing();
+
+        protected override void OnResume() => Screen?.CurrentPage?.SendAppearing();
+
         public override void FinishAffinity()
         {
             base.FinishAffinity();

@@ -111,6 +111,9 @@ namespace Xamarin.Forms.Platform.Android
             }
         }
 
+        /// <summary>The page on top of the navigation (no popup).</summary>
+        public Page CurrentPage => Chain(Root).LastOrDefault();
+
         static IEnumerable<Page> Chain(Page page)
         {
             if (page == null)
@@ -237,7 +240,7 @@ namespace Xamarin.Forms.Platform.Android
             switch (source)
             {
                 case FileImageSource file: return file.File;
-                case UriImageSource uri: return uri.Uri?.ToString();
+                case UriImageSource uri: return uri.Uri?.Segments.LastOrDefault();
                 case null: return null;
                 default: return source.GetType().Name;
             }
@@ -403,29 +406,27 @@ namespace Xamarin.Forms.Platform.Android
             return nodes;
         }
 
-        /// <summary>Level 0: the same text; 1: the same but for case; 2: the text holds the target.</summary>
+        /// <summary>Level 0: the same text; 1: the same but for case. A part of a text is no match.</summary>
         bool Matches(Node node, string target, int level)
         {
-            var loose = level == 2;
-            bool Same(string s) => s != null && (loose ? s.IndexOf(target, StringComparison.OrdinalIgnoreCase) >= 0
-                : string.Equals(s.Trim(), target, level == 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase));
+            bool Same(string s) => s != null && string.Equals(s.Trim(), target, level == 0 ? StringComparison.Ordinal : StringComparison.OrdinalIgnoreCase);
             var element = node.Element;
             var path = target.Split('.');
             // Owner.Name: a name inside a control that has a name itself.
-            if (path.Length == 2 && !loose && NameOf(element) == path[1] && Ancestors(element).Any(a => NameOf(a) == path[0]))
+            if (path.Length == 2 && NameOf(element) == path[1] && Ancestors(element).Any(a => NameOf(a) == path[0]))
                 return true;
-            if (!loose && NameOf(element) == target)
+            if (NameOf(element) == target)
                 return true;
             switch (element)
             {
                 case Label label: return Same(label.FormattedText?.ToString() ?? label.Text);
-                case Button button: return Same(button.Text) || (!loose && Same(FileOf(button.ImageSource)));
-                case Entry entry: return !loose && Same(entry.Placeholder);
-                case Editor editor: return !loose && Same(editor.Placeholder);
-                case SearchBar bar: return !loose && Same(bar.Placeholder);
+                case Button button: return Same(button.Text) || Same(FileOf(button.ImageSource));
+                case Entry entry: return Same(entry.Placeholder);
+                case Editor editor: return Same(editor.Placeholder);
+                case SearchBar bar: return Same(bar.Placeholder);
                 case TextCell cell: return Same(cell.Text);
             }
-            return !loose && node.Text != null && node.Text.StartsWith("<") && Same(node.Text.Trim('<', '>'));
+            return node.Text != null && node.Text.StartsWith("<") && Same(node.Text.Trim('<', '>'));
         }
 
         static IEnumerable<Element> Descendants(Element element)
@@ -447,7 +448,7 @@ namespace Xamarin.Forms.Platform.Android
         Element Find(string target)
         {
             var nodes = Searchable();
-            for (var level = 0; level < 3; level++)
+            for (var level = 0; level < 2; level++)
             {
                 var node = nodes.FirstOrDefault(n => Matches(n, target, level));
                 if (node != null)

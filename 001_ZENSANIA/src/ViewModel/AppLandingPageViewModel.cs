@@ -94,7 +94,7 @@ namespace ZENSANIA.ViewModel
         /// </summary>
         public IEnumerable<Apps> UpdatedAppList
         {
-            get { return allApps.Where(a => a.UpdatedPushNotification); }
+            get { return allApps.Where(a => StatusOf(a) == AppStatus.Update); }
         }
 
         #endregion
@@ -165,15 +165,16 @@ namespace ZENSANIA.ViewModel
         }
 
         /// <summary>
-        /// The install state of an app on this device: an update pending, installed, or new.
+        /// The install state of an app on this device: an update pending (unless the device has
+        /// the catalogue's version already), installed, or new.
         /// </summary>
         public static AppStatus StatusOf(Apps app)
         {
-            if (app.UpdatedPushNotification)
+            var installed = DependencyService.Get<IAppCheckInstalled>();
+            if (app.UpdatedPushNotification && installed?.AppVersion(app.Package_Name) != app.App_CurrentVersion)
             {
                 return AppStatus.Update;
             }
-            var installed = DependencyService.Get<IAppCheckInstalled>();
             return installed != null && installed.IsAppInstalled(app.Package_Name) ? AppStatus.Installed : AppStatus.New;
         }
 

@@ -737,6 +737,8 @@ namespace ZENSANIA.ViewModel
                     UpdatedAppList.Remove(obj);
                     Set_UpdatedListTitle();
                     Set_RecentListTitle();
+                    // The landing page reloads its lists when it appears again.
+                    Service.WebService.ServiceConstants.NotificationAppID = "UpdateInstall";
                     DownloadForAndroidStarted = false;
                     isAndroidIndividualUpdateEnable = true;
                 }
@@ -828,6 +830,7 @@ namespace ZENSANIA.ViewModel
                         UpdatedAppList.Remove(android_app);
                         Set_UpdatedListTitle();
                         Set_RecentListTitle();
+                        Service.WebService.ServiceConstants.NotificationAppID = "UpdateInstall";
                         appIndex++;
                         UpdateAndroidApp();
                     }

@@ -27,6 +27,9 @@ namespace ZENSANIA.ViewModel
         public ICommand StarClicked { get; set; }
         public ICommand SubmitClicked { get; set; }
 
+        /// <summary>Raised with the rating and text once the service has saved them.</summary>
+        public event Action<int, string> Saved;
+
         #endregion
 
         #region Constructor
@@ -132,6 +135,7 @@ namespace ZENSANIA.ViewModel
                 return;
             }
             App.IsDetailRefresh = true;
+            Saved?.Invoke(Rating, Comment ?? "");
             await navigation.PopAsync();
         }
 

@@ -38,8 +38,7 @@ namespace ZENSANIA.ViewModel
             CommentsLists = commentsLists;
             BackButtonClicked = new Command(async () => await _page.Navigation.PopAsync());
             DeleteCommentsClicked = new Command<Comments>(async comment => await DeleteAsync(comment));
-            EditCommentsClicked = new Command<Comments>(async comment =>
-                await _page.Navigation.PushAsync(new RatingDetailPage(Convert.ToInt32(comment.User_AppRating), comment.CommentsDescription, true, comment.CommentsID)));
+            EditCommentsClicked = new Command<Comments>(async comment => await EditAsync(comment));
         }
 
         #endregion
@@ -63,6 +62,20 @@ namespace ZENSANIA.ViewModel
 
         public override void SyncToModel()
         {
+        }
+
+        /// <summary>
+        /// Opens the review for editing; once the service has the edit, the list shows it.
+        /// </summary>
+        async Task EditAsync(Comments comment)
+        {
+            var page = new RatingDetailPage(Convert.ToInt32(comment.User_AppRating), comment.CommentsDescription, true, comment.CommentsID);
+            page.vm.Saved += (rating, text) =>
+            {
+                comment.User_AppRating = rating.ToString();
+                comment.CommentsDescription = text;
+            };
+            await _page.Navigation.PushAsync(page);
         }
 
         /// <summary>

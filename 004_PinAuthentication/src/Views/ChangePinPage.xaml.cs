@@ -1,6 +1,7 @@
 using System;
 using PinAuthentication.Models;
 using PinAuthentication.Service.WebService;
+using Rg.Plugins.Popup.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 
@@ -24,8 +25,11 @@ namespace PinAuthentication.Views
             LoginDetails result = await AuthLoadingPopup.Ask(Navigation, Title, "Changing PIN...", AuthWebService.ChangePin(AuthSession.Email, CurrentPin.EntryText, NewPin.EntryText), "The current PIN is wrong", () => CurrentPin.EntryText = "");
             if (result != null)
             {
-                await Navigation.PopAsync();
-                await AuthAlertPopup.Show(Navigation, Title, "Your PIN is changed");
+                // The page leaves once the alert is closed: the page below may clear popups left
+                // on the stack when it appears.
+                var alert = new AuthAlertPopup(Title, null, "Your PIN is changed", null, "OK", 0, true);
+                alert.Disappearing += async (s, a) => await Navigation.PopAsync();
+                await Navigation.PushPopupAsync(alert);
             }
         }
     }
