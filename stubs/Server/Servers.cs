@@ -18,6 +18,7 @@ namespace StandIn
             var data = Data.Load();
             PinAuthService.Map(app.MapGroup("/PinAuthService"), data);
             Catalogue.Map(app.MapGroup("/ZENSANIAService"), data);
+            HelpDeskService.Map(app, data);
             return app;
         }
     }
@@ -32,6 +33,10 @@ namespace StandIn
         public List<Comment> Comments { get; set; } = new List<Comment>();
         public List<AppVersion> AppVersions { get; set; } = new List<AppVersion>();
         public List<Install> Installs { get; set; } = new List<Install>();
+        public List<Office> Offices { get; set; } = new List<Office>();
+        public List<Region> Regions { get; set; } = new List<Region>();
+        public List<CountryTimeZone> TimeZones { get; set; } = new List<CountryTimeZone>();
+        public List<Zone> ZoneTable { get; set; } = new List<Zone>();
 
         public static Data Load()
         {
@@ -51,5 +56,6 @@ namespace StandIn
         public string Designation { get; set; }
         public string Location { get; set; }
         public string Pin { get; set; }
+        public string Phone { get; set; }
     }
 }
