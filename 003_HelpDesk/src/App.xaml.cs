@@ -33,7 +33,6 @@ namespace HelpDesk
         public static bool ForceUpdateFlag = false;
         int ForceUpdate;
         public static DateTime dateTime = DateTime.Now;
-        public static List<AppUpdateStatus> appUpdateStatus = new List<AppUpdateStatus>();
 
         string Browse_URL = "";
         string registerPageTitle = "Welcome";

@@ -10,6 +10,7 @@ using Newtonsoft.Json;
 using HelpDesk.Model;
 using HelpDesk.Model.ServiceModel;
 using HelpDesk.Service.WebService;
+using PinAuthentication;
 using PinAuthentication.Service.CommonService;
 
 namespace HelpDesk
@@ -398,9 +399,10 @@ namespace HelpDesk
                 // GetTimestamp gives a time-of-day string, not Unix seconds. Whether the service
                 // accepts that value is not shown here.
                 var timestamp = GetTimestamp(DateTime.Now);
-                // An absolute URL with no ApiUrlBase set. Latitude and longitude use the current
-                // culture's ToString, so a comma decimal separator would break the "lat,lng" pair.
-                requestInfo.Endpoint = "https://maps.googleapis.com/maps/api/timezone/json?location=" + DataModel.Latitude.ToString() + "," + DataModel.Longitude.ToString() + "&timestamp=" + timestamp + "&key=" + GoogleMapKey;
+                // Latitude and longitude use the current culture's ToString, so a comma decimal
+                // separator would break the "lat,lng" pair.
+                restAPIClient.ApiUrlBase = ServiceConstants.TIME_ZONE_BASE_URL;
+                requestInfo.Endpoint = "/maps/api/timezone/json?location=" + DataModel.Latitude.ToString() + "," + DataModel.Longitude.ToString() + "&timestamp=" + timestamp + "&key=" + GoogleMapKey;
                 requestInfo.HttpMethod = HttpMethod.GET;
 
                 restAPIClient.Timeout = TimeSpan.FromMilliseconds(30000);

@@ -131,6 +131,9 @@ namespace Android.Provider
 {
     public static class Settings
     {
+        public const string ActionLocationSourceSettings = "android.settings.LOCATION_SOURCE_SETTINGS";
+        public const string ActionApplicationDetailsSettings = "android.settings.APPLICATION_DETAILS_SETTINGS";
+
         public static class Secure
         {
             public const string AndroidId = "android_id";
@@ -257,6 +260,7 @@ namespace Android.Content
         public const string ActionView = "android.intent.action.VIEW";
         public const string ActionInstallPackage = "android.intent.action.INSTALL_PACKAGE";
         public const string ActionDelete = "android.intent.action.DELETE";
+        public const string ActionDial = "android.intent.action.DIAL";
 
         public Intent(string action)
         {
@@ -316,8 +320,11 @@ namespace Android.Content
 
         public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources();
 
+        public const string LocationService = "location";
+
         public Java.Lang.Object GetSystemService(string name)
-            => name == InputMethodService ? new Android.Views.InputMethods.InputMethodManager() : null;
+            => name == InputMethodService ? new Android.Views.InputMethods.InputMethodManager()
+                : name == LocationService ? new Android.Locations.LocationManager() : (Java.Lang.Object)null;
 
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
 
@@ -357,6 +364,19 @@ namespace Android.Content
                     return;
                 case Intent.ActionMain:
                     Device.Print("started " + intent.Package);
+                    return;
+                case Intent.ActionDial:
+                    Device.Print("dial " + intent.Data?.ToString().Replace("tel:", ""));
+                    return;
+                case Android.Provider.Settings.ActionLocationSourceSettings:
+                case Android.Provider.Settings.ActionApplicationDetailsSettings:
+                    // A settings screen over the app's; the user comes back from it.
+                    Device.Print("settings: " + (intent.Action == Android.Provider.Settings.ActionLocationSourceSettings ? "location (gps on|off)" : "app details of " + intent.Data));
+                    if (this is Activity covered)
+                    {
+                        covered.OnPause();
+                        System.Threading.SynchronizationContext.Current?.Post(_ => covered.OnResume(), null);
+                    }
                     return;
                 default:
                     Device.Print("start activity " + intent.Action + " " + intent.Data);
@@ -418,6 +438,7 @@ namespace Android.Views.InputMethods
 namespace Android.App
 {
     using Android.Content;
+    using Android.Content.PM;
 
     public class Activity : Context
     {
@@ -434,6 +455,29 @@ namespace Android.App
         }
 
         protected internal virtual void OnResume()
+        {
+        }
+
+        /// <summary>
+        /// The system asks the user in its permission dialog (shown by AskPermissions), keeps the
+        /// answer and hands it to OnRequestPermissionsResult.
+        /// </summary>
+        public void RequestPermissions(string[] permissions, int requestCode)
+        {
+            AskPermissions(permissions, allowed =>
+            {
+                var states = Device.Load("permissions");
+                foreach (var permission in permissions)
+                    states[permission] = allowed ? "Granted" : "Denied";
+                Device.Save("permissions", states);
+                OnRequestPermissionsResult(requestCode, permissions, permissions.Select(p => allowed ? Permission.Granted : Permission.Denied).ToArray());
+            });
+        }
+
+        /// <summary>The permission dialog; with no screen to show it on, the answer is no.</summary>
+        protected virtual void AskPermissions(string[] permissions, System.Action<bool> answer) => answer(false);
+
+        public virtual void OnRequestPermissionsResult(int requestCode, string[] permissions, Permission[] grantResults)
         {
         }
 

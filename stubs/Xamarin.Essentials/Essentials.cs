@@ -1,6 +1,7 @@
 // Stand-in for the device side of Xamarin.Essentials: the served package's netstandard build throws
 // for these on a machine that is no phone. The Android heads and the tests run with this assembly in
-// its place, as a device build would swap in its own. Only the members the apps call.
+// its place, as a device build would swap in its own. Only the members the apps call; the device's
+// own state comes from the Android stand-in (Mono.Android).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -44,5 +45,46 @@ namespace Xamarin.Essentials
             if (values.Remove(key))
                 Save(values);
         }
+    }
+
+    /// <summary>The app's own folders on the device, beside the program.</summary>
+    public static class FileSystem
+    {
+        public static string AppDataDirectory
+        {
+            get
+            {
+                var folder = Path.Combine(AppContext.BaseDirectory, "data", "files");
+                Directory.CreateDirectory(folder);
+                return folder;
+            }
+        }
+    }
+
+    /// <summary>The installed version of the app, as the device's package manager knows it.</summary>
+    public static class VersionTracking
+    {
+        static string Installed()
+        {
+            var context = new Android.Content.Context();
+            return context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
+        }
+
+        public static string CurrentVersion => Installed();
+
+        public static string CurrentBuild => Installed();
+    }
+
+    public enum AppTheme
+    {
+        Unspecified,
+        Light,
+        Dark,
+    }
+
+    public static class AppInfo
+    {
+        /// <summary>The device's theme: light.</summary>
+        public static AppTheme RequestedTheme => AppTheme.Light;
     }
 }

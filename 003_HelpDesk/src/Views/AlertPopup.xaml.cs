@@ -15,7 +15,7 @@ namespace HelpDesk.Views
         /// The click handler is wired before BindingContext is set. It does not depend on the view
         /// model.
         /// </summary>
-        public AlertPopup(string heading, string imageName, string content1, string content2, string buttonText, int page, bool isButtonVisible)
+        public AlertPopup(string heading, string imageName, string content1, string content2, string buttonText = "OK", int page = 0, bool isButtonVisible = true)
         {
             InitializeComponent();
             RegisterClick(buttonText, page, isButtonVisible);

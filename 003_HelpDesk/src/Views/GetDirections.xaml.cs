@@ -1,5 +1,4 @@
 using System.Globalization;
-using HelpDesk.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.PlatformConfiguration;
 using Xamarin.Forms.PlatformConfiguration.iOSSpecific;
@@ -17,7 +16,7 @@ namespace HelpDesk.Views
         {
             InitializeComponent();
             BindingContext = new GetDirectionsVM(Navigation, sourceLatitude,sourceLongitude,destinationLat,destinationLng);
-            NavigationPage.SetHasNavigationBar(this, false);
+            Xamarin.Forms.NavigationPage.SetHasNavigationBar(this, false);
             On<iOS>().SetUseSafeArea(true);
             // Stored only for SetMap; the view model receives its own copies.
             sourceLat = sourceLatitude;

@@ -1,5 +1,4 @@
 using HelpDesk.Model.ServiceModel;
-using HelpDesk.ViewModels;
 using System;
 using System.Collections.Generic;
 using Xamarin.Forms;

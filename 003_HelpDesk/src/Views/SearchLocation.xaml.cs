@@ -1,5 +1,4 @@
 using System;
-using HelpDesk.ViewModels;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

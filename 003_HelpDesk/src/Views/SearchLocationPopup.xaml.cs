@@ -1,9 +1,7 @@
 using FFImageLoading.Forms;
 using HelpDesk.Database;
-using HelpDesk.Home.Service;
 using HelpDesk.Model;
 using HelpDesk.Model.ServiceModel;
-using HelpDesk.Utility;
 using Newtonsoft.Json;
 using Rg.Plugins.Popup.Services;
 using System;

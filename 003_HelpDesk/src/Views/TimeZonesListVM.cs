@@ -1,6 +1,5 @@
 using HelpDesk.Miscellaneous;
 using HelpDesk.Model;
-using HelpDesk.Model.NotificationModel;
 using HelpDesk.Model.ServiceModel;
 using Plugin.Connectivity;
 using System;

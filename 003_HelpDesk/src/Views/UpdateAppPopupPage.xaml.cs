@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using HelpDesk.DependencyServices;
-using HelpDesk.Validations;
 using PinAuthentication.DependencyServices;
 using Plugin.Permissions;
 using Plugin.Permissions.Abstractions;
