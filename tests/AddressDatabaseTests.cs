@@ -8,7 +8,13 @@ namespace Tests
     /// <summary>HelpDesk's local database, on its file in the app's data folder.</summary>
     public class AddressDatabaseTests
     {
-        readonly AddressDatabase database = new AddressDatabase();
+        readonly AddressDatabase database;
+
+        public AddressDatabaseTests()
+        {
+            Device.Wipe();
+            database = new AddressDatabase();
+        }
 
         static RegionDetails Region(string name, string number) =>
             new RegionDetails { RegionName = name, HelpDeskNo = number, GlobalHelpdeskno = "+1 800 555 0100" };
@@ -33,7 +39,6 @@ namespace Tests
         [Fact]
         public void TheSelectedRegionAndChangingIt()
         {
-            database.InsertAllRegionsAsync(new List<RegionDetails>()).Wait();
             database.InsertAllRegionsAsync(new List<RegionDetails> { Region("India", "+91 20"), Region("Europe", "+49 30") }).Wait();
             Assert.Equal("India", database.GetSelectedRegion().Result.RegionName);
 

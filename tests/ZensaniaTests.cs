@@ -1,4 +1,3 @@
-using System.IO;
 using PinAuthentication.Models;
 using Rg.Plugins.Popup.Services;
 using StandIn;
@@ -16,9 +15,7 @@ namespace Tests
         static Screen Start()
         {
             Server.Start();
-            var device = Path.Combine(System.AppContext.BaseDirectory, "data");
-            if (Directory.Exists(device))
-                Directory.Delete(device, true);
+            Device.Wipe();
             App.ISGuestUser = true;
             App.ISShowLoginPoPUp = true;
             App.ISShowUpdatePoPUp = true;

@@ -190,13 +190,14 @@ namespace HelpDesk
             // session.
             if (intval >= 60)
             {
-                // Local state is cleared before the server logout, so the login page shows even if
-                // that call fails or is slow.
+                // The login page shows before the server logout, even if that call fails or is
+                // slow; the logout takes the token before it is cleared.
                 PinAuthentication.Models.PinDataModel.IsSessionExpired = true;
                 App.Current.MainPage = new NavigationPage(new LoginPage());
+                var logout = WebServiceMethods.Logout();
                 DataModel.Token = "";
                 DataModel.IsLoggedIn = false;
-                await WebServiceMethods.Logout();
+                await logout;
             }
             else
             {

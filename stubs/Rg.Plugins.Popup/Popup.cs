@@ -83,6 +83,8 @@ namespace Rg.Plugins.Popup.Services
             if (page.Parent == null)
                 page.Parent = Application.Current;
             stack.Add(page);
+            // As on a device, the page has appeared once the push is done.
+            page.SendAppearing();
             return Task.CompletedTask;
         }
 

@@ -6,6 +6,9 @@ namespace StandIn
     {
         public const string Url = "http://localhost:5080";
 
+        /// <summary>The state of the servers last built.</summary>
+        public static Data Current { get; private set; }
+
         /// <summary>The servers, not yet started; Run or StartAsync starts them.</summary>
         public static WebApplication Build(string[] args)
         {
@@ -15,7 +18,7 @@ namespace StandIn
             // Field names go out as the apps spell them.
             builder.Services.ConfigureHttpJsonOptions(o => o.SerializerOptions.PropertyNamingPolicy = null);
             var app = builder.Build();
-            var data = Data.Load();
+            var data = Current = Data.Load();
             PinAuthService.Map(app.MapGroup("/PinAuthService"), data);
             Catalogue.Map(app.MapGroup("/ZENSANIAService"), data);
             HelpDeskService.Map(app, data);

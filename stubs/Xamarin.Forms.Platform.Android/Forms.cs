@@ -54,6 +54,10 @@ namespace Xamarin.Forms.Platform.Android
 
         protected override void OnResume() => Screen?.CurrentPage?.SendAppearing();
 
+        /// <summary>The system's permission dialog, on the screen.</summary>
+        protected override void AskPermissions(string[] permissions, Action<bool> answer) =>
+            Screen.Ask("Permission", "Allow this app: " + string.Join(", ", permissions.Select(p => p.Replace("android.permission.", ""))) + "?", "Allow", "Deny", answer);
+
         public override void FinishAffinity()
         {
             base.FinishAffinity();

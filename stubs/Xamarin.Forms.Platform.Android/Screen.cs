@@ -75,8 +75,9 @@ namespace Xamarin.Forms.Platform.Android
                     break;
                 case "sleep": said = Step(() => { Application.SendSleep(); return null; }); break;
                 case "resume": said = Step(() => { Application.SendResume(); return null; }); break;
+                case "gps": said = Step(() => { global::Android.Locations.LocationManager.SetEnabled(rest == "on"); return null; }); break;
                 case "quit": Closed = true; return "";
-                default: said = "unknown command: " + verb + " (tap, type, answer, back, menu, wait, sleep, resume, quit)"; break;
+                default: said = "unknown command: " + verb + " (tap, type, answer, back, menu, wait, sleep, resume, gps, quit)"; break;
             }
             return (said == null ? "" : "! " + said + "\n") + Render();
         }
@@ -575,6 +576,14 @@ namespace Xamarin.Forms.Platform.Android
             focused = element;
             old?.SetValueFromRenderer(IsFocusedKey, false);
             element.SetValueFromRenderer(IsFocusedKey, true);
+        }
+
+        /// <summary>A dialog of the system's (not the app's), answered as the app's alerts are.</summary>
+        public void Ask(string title, string message, string accept, string cancel, Action<bool> answer)
+        {
+            var dialog = new AlertArguments(title, message, accept, cancel);
+            dialog.Result.Task.ContinueWith(t => answer(t.Result), System.Threading.Tasks.TaskContinuationOptions.ExecuteSynchronously);
+            alerts.Add(dialog);
         }
 
         string Answer(string text)

@@ -16,16 +16,13 @@ namespace HelpDesk.Database
     /// </summary>
     public class AddressDatabase
     {
-        static SQLiteAsyncConnection _connection;
+        readonly SQLiteAsyncConnection _connection;
 
         public AddressDatabase()
         {
-            if (_connection == null)
-            {
-                _connection = new SQLiteAsyncConnection(Path.Combine(FileSystem.AppDataDirectory, "HelpDesk.db3"));
-                _connection.CreateTableAsync<AddressDetails>().Wait();
-                _connection.CreateTableAsync<RegionDetails>().Wait();
-            }
+            _connection = new SQLiteAsyncConnection(Path.Combine(FileSystem.AppDataDirectory, "HelpDesk.db3"));
+            _connection.CreateTableAsync<AddressDetails>().Wait();
+            _connection.CreateTableAsync<RegionDetails>().Wait();
         }
 
         /// <summary>Replaces the stored offices with these.</summary>

@@ -154,6 +154,14 @@ namespace HelpDesk.Views
                     }
                 }
             }
+            // The regions go into the same database, for the preferred region and its numbers.
+            RegionResponse regionResponse = await WebServiceMethods.GetRegions();
+            if (regionResponse?.Tuple != null)
+            {
+                DataModel.Token = regionResponse.Token;
+                await _database.InsertAllRegionsAsync(regionResponse.Tuple.Select(r => new RegionDetails { RegionName = r.RegionName, GlobalHelpdeskno = r.GlobalHelpdeskno, HelpDeskNo = r.HelpDeskNo }).ToList());
+                (Application.Current as App)?.SetHomePage();
+            }
             // Runs whether or not the address download succeeded.
             GetEmpContact();
         }

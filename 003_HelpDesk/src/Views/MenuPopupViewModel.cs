@@ -89,6 +89,7 @@ namespace HelpDesk.Views
                     {
                         await WebServiceMethods.Logout();
                     }
+                    DataModel.Token = "";
                 }
             }
             else
