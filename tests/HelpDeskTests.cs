@@ -28,6 +28,7 @@ namespace Tests
             DataModel.timeZoneResponse = null;
             DataModel.HomePageDataModel = null;
             DataModel.Latitude = DataModel.Longitude = 0;
+            DataModel.IsDialClicked = DataModel.IsBusyFetchingLocation = false;
             PopupNavigation.Instance.PopAllAsync();
             var screen = FormsAppCompatActivity.Start(new MainActivity());
             if (pastUpdate)

@@ -116,6 +116,29 @@ namespace Android.Net
 
         public override string ToString() => Text;
     }
+
+    public class NetworkInfo : Java.Lang.Object
+    {
+        public bool IsConnected => true;
+    }
+
+    /// <summary>The device's network: connected unless switched off (kept in data/network.json).</summary>
+    public class ConnectivityManager : Java.Lang.Object
+    {
+        /// <summary>What the system broadcasts when the network comes or goes.</summary>
+        public static event System.Action ConnectivityChanged;
+
+        public NetworkInfo ActiveNetworkInfo =>
+            Device.Load("network").TryGetValue("Connected", out var on) && !bool.Parse(on) ? null : new NetworkInfo();
+
+        /// <summary>The network switched on or off, as from the quick settings.</summary>
+        public static void SetConnected(bool connected)
+        {
+            Device.Save("network", new System.Collections.Generic.Dictionary<string, string> { ["Connected"] = connected.ToString() });
+            Device.Print("network " + (connected ? "on" : "off"));
+            ConnectivityChanged?.Invoke();
+        }
+    }
 }
 
 namespace AndroidX.Core.Content
@@ -321,10 +344,12 @@ namespace Android.Content
         public Android.Content.Res.Resources Resources { get; } = new Android.Content.Res.Resources();
 
         public const string LocationService = "location";
+        public const string ConnectivityService = "connectivity";
 
         public Java.Lang.Object GetSystemService(string name)
             => name == InputMethodService ? new Android.Views.InputMethods.InputMethodManager()
-                : name == LocationService ? new Android.Locations.LocationManager() : (Java.Lang.Object)null;
+                : name == LocationService ? new Android.Locations.LocationManager()
+                : name == ConnectivityService ? new Android.Net.ConnectivityManager() : (Java.Lang.Object)null;
 
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
 

@@ -1,10 +1,10 @@
 // Stand-ins for plug-in packages that are not served here (Xam.Plugin.Connectivity,
 // Xam.Plugins.Settings, Microsoft.AppCenter, modernhttpclient): only the members the apps call,
-// each handing on to the framework or Xamarin.Essentials, which do the work.
+// each handing on to the framework, Xamarin.Essentials or the device stand-in (Mono.Android),
+// which do the work.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
-using System.Net.NetworkInformation;
 using Plugin.Connectivity.Abstractions;
 using Plugin.Settings.Abstractions;
 
@@ -28,16 +28,16 @@ namespace Plugin.Connectivity
     {
         public static IConnectivity Current { get; } = new NetworkConnectivity();
 
-        /// <summary>The machine's network state, as the framework reports it.</summary>
+        /// <summary>The device's network state, as its connectivity service reports it.</summary>
         sealed class NetworkConnectivity : IConnectivity
         {
             public NetworkConnectivity()
             {
-                NetworkChange.NetworkAvailabilityChanged += (sender, e) =>
-                    ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = e.IsAvailable });
+                Android.Net.ConnectivityManager.ConnectivityChanged += () =>
+                    ConnectivityChanged?.Invoke(this, new ConnectivityChangedEventArgs { IsConnected = IsConnected });
             }
 
-            public bool IsConnected => NetworkInterface.GetIsNetworkAvailable();
+            public bool IsConnected => new Android.Net.ConnectivityManager().ActiveNetworkInfo?.IsConnected == true;
 
             public event EventHandler<ConnectivityChangedEventArgs> ConnectivityChanged;
         }

@@ -76,8 +76,9 @@ namespace Xamarin.Forms.Platform.Android
                 case "sleep": said = Step(() => { Application.SendSleep(); return null; }); break;
                 case "resume": said = Step(() => { Application.SendResume(); return null; }); break;
                 case "gps": said = Step(() => { global::Android.Locations.LocationManager.SetEnabled(rest == "on"); return null; }); break;
+                case "network": said = Step(() => { global::Android.Net.ConnectivityManager.SetConnected(rest == "on"); return null; }); break;
                 case "quit": Closed = true; return "";
-                default: said = "unknown command: " + verb + " (tap, type, answer, back, menu, wait, sleep, resume, gps, quit)"; break;
+                default: said = "unknown command: " + verb + " (tap, type, answer, back, menu, wait, sleep, resume, gps, network, quit)"; break;
             }
             return (said == null ? "" : "! " + said + "\n") + Render();
         }
@@ -289,6 +290,12 @@ namespace Xamarin.Forms.Platform.Android
                 case Image image:
                     node.Text = FileOf(image.Source) is string file ? "<" + file + ">" : null;
                     return;
+                case TimePicker timePicker:
+                    node.Text = (NameOf(timePicker) ?? "time") + ": " + timePicker.Time.ToString(@"hh\:mm");
+                    return;
+                case DatePicker datePicker:
+                    node.Text = (NameOf(datePicker) ?? "date") + ": " + datePicker.Date.ToString("yyyy-MM-dd");
+                    return;
                 case ActivityIndicator busy:
                     node.Text = busy.IsRunning ? "(busy)" : null;
                     return;
@@ -313,6 +320,12 @@ namespace Xamarin.Forms.Platform.Android
                 case TextCell textCell:
                     node.Text = string.Join(" ", new[] { textCell.Text, textCell.Detail }.Where(t => !string.IsNullOrEmpty(t)));
                     return;
+            }
+            // A map (of the map library) drawn as its pins.
+            if (element.GetType().GetProperty("Pins")?.GetValue(element) is IEnumerable pins)
+            {
+                node.Text = "(map: " + string.Join("; ", pins.Cast<object>().Select(p => p.GetType().GetProperty("Label")?.GetValue(p))) + ")";
+                return;
             }
             // Views of other libraries drawn by their image (as FFImageLoading's CachedImage).
             if (element.GetType().GetProperty("Source")?.GetValue(element) is ImageSource source && FileOf(source) is string other)
@@ -541,12 +554,24 @@ namespace Xamarin.Forms.Platform.Android
                 return "an alert is open: answer it";
             var words = line.Split(' ');
             InputView input = null;
+            Element picker = null;
             var text = "";
-            for (var n = words.Length; n > 0 && input == null; n--)
+            for (var n = words.Length; n > 0 && input == null && picker == null; n--)
             {
-                input = Find(string.Join(" ", words.Take(n))) as InputView;
+                var found = Find(string.Join(" ", words.Take(n)));
+                input = found as InputView;
+                picker = found is TimePicker || found is DatePicker ? found : null;
                 text = string.Join(" ", words.Skip(n));
             }
+            // A picker's dialog: the time as HH:mm, the date as yyyy-MM-dd.
+            if (picker is TimePicker timePicker && DateTime.TryParseExact(text, "HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out var time))
+                timePicker.Time = time.TimeOfDay;
+            else if (picker is DatePicker datePicker && DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+                datePicker.Date = date;
+            else if (picker != null)
+                return "not a " + (picker is TimePicker ? "time (HH:mm)" : "date (yyyy-MM-dd)") + ": " + text;
+            if (picker != null)
+                return null;
             if (input == null)
                 return "no entry: " + line;
             SetFocus(input, input);

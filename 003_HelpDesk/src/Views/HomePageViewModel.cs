@@ -370,8 +370,8 @@ namespace HelpDesk.Views
                             {
                                 var addresses = data.ToList();
                                 // Only the first geocoded address is used; an empty result throws
-                                // here and the catch leaves the busy flag set and the loading
-                                // popup open.
+                                // here and the catch clears the busy flag and closes the loading
+                                // popup.
                                 PlaceName = addresses[0].Locality;
                                 CitySelectionText = "CHANGE";
                                 _isCitySelected = true;
@@ -405,7 +405,12 @@ namespace HelpDesk.Views
                     await _navigation.PopPopupAsync(true);
                 }
             }
-            catch (Exception) { }
+            catch (Exception)
+            {
+                // No position (permission refused, no fix): the lookup ends as it does otherwise.
+                DataModel.IsBusyFetchingLocation = false;
+                await _navigation.PopPopupAsync(true);
+            }
         }
         #endregion
 

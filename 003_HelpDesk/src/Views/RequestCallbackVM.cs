@@ -104,7 +104,7 @@ namespace HelpDesk.Views
             }
         }
 
-        private DateTime selectedDate = DateTime.Now.Date;
+        private DateTime selectedDate = DateTime.Now.AddMinutes(31).Date;
 
         public DateTime SelectedDate
         {
@@ -120,9 +120,9 @@ namespace HelpDesk.Views
 
         /// <summary>
         /// Defaults to 31 minutes ahead so the 30-minute check passes if the user submits
-        /// immediately; past midnight this value exceeds one day.
+        /// immediately; past midnight that is the next day's time (and SelectedDate's day).
         /// </summary>
-        private TimeSpan selectedTime = DateTime.Now.TimeOfDay.Add(TimeSpan.FromMinutes(31));
+        private TimeSpan selectedTime = DateTime.Now.AddMinutes(31).TimeOfDay;
 
         public TimeSpan SelectedTime
         {
