@@ -2,7 +2,7 @@ using Xamarin.Forms;
 
 namespace HelpDesk.Views
 {
-    /// <summary>A content view drawn inside a rounded border.</summary>
+    /// <summary>A content view inside a thin border (the loading popup's frame).</summary>
     public class ContentViewWithBorder : ContentView
     {
         public ContentViewWithBorder()
