@@ -354,8 +354,22 @@ namespace Android.Content
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => new SharedPreferences(name);
 
         /// <summary>
+        /// The installer and the settings screens are activities over the app's: the app's pauses
+        /// while they run and resumes once the user is back from them.
+        /// </summary>
+        void CoverApp()
+        {
+            if (this is Activity activity)
+            {
+                activity.OnPause();
+                System.Threading.SynchronizationContext.Current?.Post(_ => activity.OnResume(), null);
+            }
+        }
+
+        /// <summary>
         /// The system acting on an intent: the package installer installs the package file it is
-        /// given, a launch intent starts the app, a delete intent removes the package.
+        /// given, a launch intent starts the app, a delete intent removes the package, a dial intent
+        /// opens the dialer, a settings intent the settings screen.
         /// </summary>
         public void StartActivity(Intent intent)
         {
@@ -373,13 +387,7 @@ namespace Android.Content
                     installed[words[2]] = words[3];
                     Device.Save("packages", installed);
                     Device.Print($"package installer: installed {words[2]} {words[3]}");
-                    // The installer is an activity over the app's: the app's pauses while it runs
-                    // and resumes once the user is back from it.
-                    if (this is Activity activity)
-                    {
-                        activity.OnPause();
-                        System.Threading.SynchronizationContext.Current?.Post(_ => activity.OnResume(), null);
-                    }
+                    CoverApp();
                     return;
                 case Intent.ActionDelete:
                     var package = intent.Data?.ToString().Replace("package:", "");
@@ -395,13 +403,8 @@ namespace Android.Content
                     return;
                 case Android.Provider.Settings.ActionLocationSourceSettings:
                 case Android.Provider.Settings.ActionApplicationDetailsSettings:
-                    // A settings screen over the app's; the user comes back from it.
                     Device.Print("settings: " + (intent.Action == Android.Provider.Settings.ActionLocationSourceSettings ? "location (gps on|off)" : "app details of " + intent.Data));
-                    if (this is Activity covered)
-                    {
-                        covered.OnPause();
-                        System.Threading.SynchronizationContext.Current?.Post(_ => covered.OnResume(), null);
-                    }
+                    CoverApp();
                     return;
                 default:
                     Device.Print("start activity " + intent.Action + " " + intent.Data);
