@@ -12,85 +12,94 @@ namespace HelpDesk.Database
     /// <summary>
     /// The app's local database (HelpDesk.db3 in the app's data folder): the offices, kept for
     /// the city search and for offline use, and the help-desk regions with the one the user
-    /// prefers.
+    /// prefers. The tables are small: each call runs on the caller's thread and its task is
+    /// complete when it returns.
     /// </summary>
     public class AddressDatabase
     {
-        readonly SQLiteAsyncConnection _connection;
+        readonly SQLiteConnection _connection;
 
         public AddressDatabase()
         {
-            _connection = new SQLiteAsyncConnection(Path.Combine(FileSystem.AppDataDirectory, "HelpDesk.db3"));
-            _connection.CreateTableAsync<AddressDetails>().Wait();
-            _connection.CreateTableAsync<RegionDetails>().Wait();
+            _connection = new SQLiteConnection(Path.Combine(FileSystem.AppDataDirectory, "HelpDesk.db3"));
+            _connection.CreateTable<AddressDetails>();
+            _connection.CreateTable<RegionDetails>();
         }
 
         /// <summary>Replaces the stored offices with these.</summary>
-        public async Task InserAllAddressAsync(List<AddressDetails> addresses)
+        public Task InserAllAddressAsync(List<AddressDetails> addresses)
         {
-            await _connection.RunInTransactionAsync(db =>
+            _connection.RunInTransaction(() =>
             {
-                db.DeleteAll<AddressDetails>();
-                db.InsertAll(addresses);
+                _connection.DeleteAll<AddressDetails>();
+                _connection.InsertAll(addresses, false);
             });
+            return Task.CompletedTask;
         }
 
         public Task<List<AddressDetails>> GetAllAddress()
         {
-            return _connection.Table<AddressDetails>().ToListAsync();
+            return Task.FromResult(_connection.Table<AddressDetails>().ToList());
         }
 
         public Task<List<AddressDetails>> GetOfficeByCity(string city)
         {
-            return _connection.Table<AddressDetails>().Where(a => a.City == city).ToListAsync();
+            return Task.FromResult(_connection.Table<AddressDetails>().Where(a => a.City == city).ToList());
         }
 
         public Task<AddressDetails> GetContactByCity(string city)
         {
-            return _connection.Table<AddressDetails>().Where(a => a.City == city).FirstOrDefaultAsync();
+            return Task.FromResult(_connection.Table<AddressDetails>().Where(a => a.City == city).FirstOrDefault());
         }
 
         /// <summary>
         /// Replaces the stored regions with these. The preferred region stays preferred; with none
         /// yet, the service's first region is.
         /// </summary>
-        public async Task InsertAllRegionsAsync(List<RegionDetails> regions)
+        public Task InsertAllRegionsAsync(List<RegionDetails> regions)
         {
-            var selected = (await GetSelectedRegion())?.RegionName;
+            var selected = SelectedRegion()?.RegionName;
             if (!regions.Any(r => r.RegionName == selected))
             {
                 selected = regions.FirstOrDefault()?.RegionName;
             }
             regions.ForEach(r => r.IsSelected = r.RegionName == selected);
-            await _connection.RunInTransactionAsync(db =>
+            _connection.RunInTransaction(() =>
             {
-                db.DeleteAll<RegionDetails>();
-                db.InsertAll(regions);
+                _connection.DeleteAll<RegionDetails>();
+                _connection.InsertAll(regions, false);
             });
+            return Task.CompletedTask;
         }
 
         public Task<RegionDetails> GetSelectedRegion()
         {
-            return _connection.Table<RegionDetails>().Where(r => r.IsSelected).FirstOrDefaultAsync();
+            return Task.FromResult(SelectedRegion());
         }
 
-        public async Task<List<RegionVm>> GetAllRegions()
+        RegionDetails SelectedRegion()
         {
-            var regions = await _connection.Table<RegionDetails>().ToListAsync();
-            return regions.Select(r => new RegionVm { RegionName = r.RegionName, IsSelected = r.IsSelected }).ToList();
+            return _connection.Table<RegionDetails>().Where(r => r.IsSelected).FirstOrDefault();
+        }
+
+        public Task<List<RegionVm>> GetAllRegions()
+        {
+            return Task.FromResult(_connection.Table<RegionDetails>().ToList()
+                .Select(r => new RegionVm { RegionName = r.RegionName, IsSelected = r.IsSelected }).ToList());
         }
 
         /// <summary>Makes the region of that name the preferred one; its numbers stay as stored.</summary>
-        public async Task UpdateRegionAsync(RegionDetails region)
+        public Task UpdateRegionAsync(RegionDetails region)
         {
-            await _connection.RunInTransactionAsync(db =>
+            _connection.RunInTransaction(() =>
             {
-                foreach (var stored in db.Table<RegionDetails>().ToList())
+                foreach (var stored in _connection.Table<RegionDetails>().ToList())
                 {
                     stored.IsSelected = stored.RegionName == region.RegionName;
-                    db.Update(stored);
+                    _connection.Update(stored);
                 }
             });
+            return Task.CompletedTask;
         }
     }
 
