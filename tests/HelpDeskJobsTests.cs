@@ -45,11 +45,7 @@ namespace Tests
         {
             var screen = HelpDeskTests.Start();
             screen.Do("gps off");
-            screen.Do("tap Login with user name");
-            screen.Do("type UserName ravi.kumar");
-            screen.Do("type Password Welcome2");
-            screen.Do("tap LOGIN");
-            screen.Do("answer Allow");
+            HelpDeskTests.SignIn(screen);
             Assert.Contains("[device] settings: location", Server.Output);
             screen.Do("gps on");
             Assert.Contains("Please Select a City!", screen.Do("tap Nearby offices"));

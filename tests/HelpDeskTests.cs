@@ -36,10 +36,11 @@ namespace Tests
             return screen;
         }
 
+        internal static Screen StartSignedIn() => SignIn(Start());
+
         /// <summary>Signed in with the seeded user's name and password, location allowed.</summary>
-        internal static Screen StartSignedIn()
+        internal static Screen SignIn(Screen screen)
         {
-            var screen = Start();
             screen.Do("tap Login with user name");
             screen.Do("type UserName ravi.kumar");
             screen.Do("type Password Welcome2");

@@ -31,13 +31,15 @@ namespace Android.Locations
 
         static Dictionary<string, string> State() => Android.OS.Device.Load("location");
 
-        public bool IsProviderEnabled(string provider) => !State().TryGetValue("Enabled", out var on) || bool.Parse(on);
+        static bool Enabled(Dictionary<string, string> state) => !state.TryGetValue("Enabled", out var on) || bool.Parse(on);
+
+        public bool IsProviderEnabled(string provider) => Enabled(State());
 
         public Location GetLastKnownLocation(string provider)
         {
             var state = State();
             double Read(string key, double fallback) => state.TryGetValue(key, out var v) ? double.Parse(v, CultureInfo.InvariantCulture) : fallback;
-            return IsProviderEnabled(provider) ? new Location { Latitude = Read("Latitude", 18.5204), Longitude = Read("Longitude", 73.8567) } : null;
+            return Enabled(state) ? new Location { Latitude = Read("Latitude", 18.5204), Longitude = Read("Longitude", 73.8567) } : null;
         }
 
         /// <summary>Location switched on or off, as from the quick settings.</summary>

@@ -123,8 +123,8 @@ namespace Plugin.Permissions
     public class PermissionsImplementation
     {
         int nextCode = 100;
-        readonly Dictionary<int, TaskCompletionSource<Dictionary<Permission, PermissionStatus>>> pending = new Dictionary<int, TaskCompletionSource<Dictionary<Permission, PermissionStatus>>>();
-        readonly Dictionary<int, Permission[]> asked = new Dictionary<int, Permission[]>();
+        readonly Dictionary<int, (Permission[] Asked, TaskCompletionSource<Dictionary<Permission, PermissionStatus>> Done)> pending =
+            new Dictionary<int, (Permission[], TaskCompletionSource<Dictionary<Permission, PermissionStatus>>)>();
 
         public static PermissionsImplementation Current { get; } = new PermissionsImplementation();
 
@@ -142,8 +142,7 @@ namespace Plugin.Permissions
         {
             var code = nextCode++;
             var done = new TaskCompletionSource<Dictionary<Permission, PermissionStatus>>();
-            pending[code] = done;
-            asked[code] = permissions;
+            pending[code] = (permissions, done);
             ActivityCompat.RequestPermissions(CrossCurrentActivity.Current.Activity, permissions.Select(AndroidName).ToArray(), code);
             return done.Task;
         }
@@ -151,10 +150,10 @@ namespace Plugin.Permissions
         /// <summary>The activity hands the system's answer on here, from its OnRequestPermissionsResult.</summary>
         public void OnRequestPermissionsResult(int requestCode, string[] permissions, Android.Content.PM.Permission[] grantResults)
         {
-            if (!pending.TryGetValue(requestCode, out var done))
+            if (!pending.TryGetValue(requestCode, out var request))
                 return;
             pending.Remove(requestCode);
-            done.SetResult(asked[requestCode].ToDictionary(p => p, p =>
+            request.Done.SetResult(request.Asked.ToDictionary(p => p, p =>
                 grantResults[Array.IndexOf(permissions, AndroidName(p))] == Android.Content.PM.Permission.Granted ? PermissionStatus.Granted : PermissionStatus.Denied));
         }
     }

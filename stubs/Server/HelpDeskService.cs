@@ -57,14 +57,15 @@ namespace StandIn
             group.MapPost("/SubmitScheduledCallback", (JsonElement body) =>
             {
                 var token = Field(body, "Token");
-                if (PinAuthService.UserOf(token) == null)
+                var user = PinAuthService.UserOf(token);
+                if (user == null)
                     return Results.Json(new JsonObject { ["ErrorID"] = 2, ["Token"] = token, ["Message"] = "Your session has expired. Please log in again" });
                 var missing = new[] { "IssueDetails", "ContactNo", "TimeZone", "ScheduledDate", "ScheduledTime" }.FirstOrDefault(f => string.IsNullOrWhiteSpace(Field(body, f)));
                 if (missing != null)
                     return Results.Json(new JsonObject { ["ErrorID"] = 3, ["Token"] = token, ["Message"] = missing + " is missing" });
                 lock (gate)
                     callbacks.Add(body.Clone());
-                Console.WriteLine($"[HelpDeskService] callback request from {PinAuthService.UserOf(token).Email}: call {Field(body, "ContactNo")} on {Field(body, "ScheduledDate")} at {Field(body, "ScheduledTime")} {Field(body, "TimeZone")} (IST {Field(body, "ISTDate")} {Field(body, "ISTTime")}, region {Field(body, "RegionName")}): {Field(body, "IssueDetails")}");
+                Console.WriteLine($"[HelpDeskService] callback request from {user.Email}: call {Field(body, "ContactNo")} on {Field(body, "ScheduledDate")} at {Field(body, "ScheduledTime")} {Field(body, "TimeZone")} (IST {Field(body, "ISTDate")} {Field(body, "ISTTime")}, region {Field(body, "RegionName")}): {Field(body, "IssueDetails")}");
                 return Results.Json(new JsonObject { ["ErrorID"] = 1, ["Token"] = token, ["Message"] = "Request received" });
             });
 

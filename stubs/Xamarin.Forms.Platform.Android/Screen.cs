@@ -564,14 +564,16 @@ namespace Xamarin.Forms.Platform.Android
                 text = string.Join(" ", words.Skip(n));
             }
             // A picker's dialog: the time as HH:mm, the date as yyyy-MM-dd.
-            if (picker is TimePicker timePicker && DateTime.TryParseExact(text, "HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out var time))
-                timePicker.Time = time.TimeOfDay;
-            else if (picker is DatePicker datePicker && DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
-                datePicker.Date = date;
-            else if (picker != null)
-                return "not a " + (picker is TimePicker ? "time (HH:mm)" : "date (yyyy-MM-dd)") + ": " + text;
             if (picker != null)
+            {
+                if (picker is TimePicker timePicker && DateTime.TryParseExact(text, "HH:mm", CultureInfo.InvariantCulture, DateTimeStyles.None, out var time))
+                    timePicker.Time = time.TimeOfDay;
+                else if (picker is DatePicker datePicker && DateTime.TryParseExact(text, "yyyy-MM-dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out var date))
+                    datePicker.Date = date;
+                else
+                    return "not a " + (picker is TimePicker ? "time (HH:mm)" : "date (yyyy-MM-dd)") + ": " + text;
                 return null;
+            }
             if (input == null)
                 return "no entry: " + line;
             SetFocus(input, input);

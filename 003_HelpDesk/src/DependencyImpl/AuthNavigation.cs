@@ -1,4 +1,3 @@
-using System;
 using HelpDesk.Model;
 using HelpDesk.Views;
 using PinAuthentication.DependencyServices;
