@@ -1,4 +1,9 @@
+using System;
+using System.Globalization;
+using System.Linq;
 using HelpDesk.Model;
+using HelpDesk.Views;
+using Rg.Plugins.Popup.Extensions;
 using StandIn;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
@@ -41,6 +46,35 @@ namespace Tests
         }
 
         [Fact]
+        public void DirectionsKeepTheirDecimalPointsOnACommaLocale()
+        {
+            var screen = HelpDeskTests.StartSignedIn();
+            var culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                MainLoop.Current.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushAsync(new GetDirections(18.5204, 73.8567, 52.52, 13.405)));
+                screen.Do("tap Navigate");
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
+            Assert.Contains("[device] open http://maps.google.com/maps?saddr=18.5204,73.8567&daddr=52.52,13.405&directionsmode=transit", Server.Output);
+        }
+
+        [Fact]
+        public void AOneButtonAlertShowsItsOneButton()
+        {
+            var screen = HelpDeskTests.StartSignedIn();
+            MainLoop.Current.Run(() => Xamarin.Forms.Application.Current.MainPage.Navigation.PushPopupAsync(new CustomAlertPage(1, "IT Help", "Saved", "OK")));
+            var shown = screen.Render();
+            Assert.Contains("| [OK]", shown);
+            Assert.Single(shown.Split('\n'), line => line.Contains("[OK]"));
+            Assert.Empty(screen.Errors);
+        }
+
+        [Fact]
         public void WithNoCityAndNoPositionNearbyOfficesAsksForACity()
         {
             var screen = HelpDeskTests.Start();
@@ -72,6 +106,23 @@ namespace Tests
             Assert.Contains("Your request is sent", screen.Do("tap Submit"));
             Assert.Contains("page: IT Help", screen.Do("tap OK"));
             Assert.Contains(HelpDeskService.Callbacks, c => c.GetProperty("IssueDetails").GetString() == "Printer offline" && c.GetProperty("RegionName").GetString() == "India");
+            Assert.True(DataModel.IsSSLRequired);
+        }
+
+        [Fact]
+        public void TheCallbackTimeIsTakenInTheChosenZoneAndSentOnce()
+        {
+            var screen = OpenCallback();
+            screen.Do("tap (GMT+05:30) Asia/Kolkata");
+            screen.Do("tap Singapore");
+            screen.Do("type datePicker " + DateTime.Now.AddDays(1).ToString("yyyy-MM-dd"));
+            screen.Do("type timePicker 16:30");
+            screen.Do("type Enter your incident details here Zone check");
+            var submit = ((RequestCallbackVM)screen.CurrentPage.BindingContext).SubmitCommand;
+            MainLoop.Current.Run(() => { submit.Execute(null); submit.Execute(null); });
+            Assert.Contains("Your request is sent", screen.Do("wait 1"));
+            var sent = Assert.Single(HelpDeskService.Callbacks, c => c.GetProperty("IssueDetails").GetString() == "Zone check");
+            Assert.Equal("14:00", sent.GetProperty("ISTTime").GetString());
         }
 
         [Fact]

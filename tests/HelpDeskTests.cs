@@ -98,7 +98,9 @@ namespace Tests
             var token = DataModel.Token;
             screen.Do("tap more.png");
             Assert.Contains("Are you sure to Logout the app?", screen.Do("tap Logout"));
-            Assert.Contains("page: Login", screen.Do("tap Yes"));
+            var shown = screen.Do("tap Yes");
+            Assert.Contains("page: Login", shown);
+            Assert.DoesNotContain("popup", shown);
             Assert.Null(PinAuthService.UserOf(token));
         }
 
@@ -112,6 +114,9 @@ namespace Tests
             {
                 var screen = Start(pastUpdate: false);
                 Assert.Contains("Mandatory Update", screen.Render());
+                screen.Do("tap Update");
+                screen.Do("answer Deny");
+                Assert.Contains("Mandatory Update", screen.Do("tap Cancel"));
                 screen.Do("tap Quit");
                 Assert.True(screen.Closed);
             }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 using System.Threading.Tasks;
 using ModernHttpClient;
@@ -377,8 +378,7 @@ namespace HelpDesk
         public static async Task<GoogleTimeZoneResponse> GetTimeZoneFromLocation()
         {
             GoogleTimeZoneResponse response = null;
-            // Set before the try block, so it stays false after this call even if the request
-            // fails, and later requests see that value.
+            // Turned off for this call only; the finally block turns it back on.
             DataModel.IsSSLRequired = false;
             try
             {
@@ -399,10 +399,10 @@ namespace HelpDesk
                 // GetTimestamp gives a time-of-day string, not Unix seconds. Whether the service
                 // accepts that value is not shown here.
                 var timestamp = GetTimestamp(DateTime.Now);
-                // Latitude and longitude use the current culture's ToString, so a comma decimal
-                // separator would break the "lat,lng" pair.
+                // InvariantCulture keeps "." as the decimal separator, so a comma locale cannot break
+                // the "lat,lng" pair.
                 restAPIClient.ApiUrlBase = ServiceConstants.TIME_ZONE_BASE_URL;
-                requestInfo.Endpoint = "/maps/api/timezone/json?location=" + DataModel.Latitude.ToString() + "," + DataModel.Longitude.ToString() + "&timestamp=" + timestamp + "&key=" + GoogleMapKey;
+                requestInfo.Endpoint = "/maps/api/timezone/json?location=" + DataModel.Latitude.ToString(CultureInfo.InvariantCulture) + "," + DataModel.Longitude.ToString(CultureInfo.InvariantCulture) + "&timestamp=" + timestamp + "&key=" + GoogleMapKey;
                 requestInfo.HttpMethod = HttpMethod.GET;
 
                 restAPIClient.Timeout = TimeSpan.FromMilliseconds(30000);
@@ -412,6 +412,10 @@ namespace HelpDesk
             }
             catch (Exception ex)
             {
+            }
+            finally
+            {
+                DataModel.IsSSLRequired = true;
             }
 
             return response;

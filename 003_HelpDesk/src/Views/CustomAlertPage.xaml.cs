@@ -24,6 +24,7 @@ namespace HelpDesk.Views
             this.msg = msg;
             this.btnlabel = btnlabel;
             BindingContext = new CustomAlertPageViewModel(numberofbtn, title, msg, btnlabel);
+            CancelButtonFrame.IsVisible = numberofbtn != 1;
         }
 
         protected override void OnAppearing()
@@ -48,15 +49,15 @@ namespace HelpDesk.Views
         private async void AlertButton_Clicked(object sender, EventArgs e)
         {
             // The popup is removed before the result is set, so the awaiting caller resumes with
-            // it already gone. This call closes every open popup, not just this one.
-            await Navigation.PopAllPopupAsync();
+            // it already gone. Only this popup, the top one, is closed; the ones below it stay.
+            await Navigation.PopPopupAsync();
             // TrySetResult ignores a second tap instead of throwing.
             Proccess.TrySetResult(true);
         }
 
         private async void CancelButton_Clicked(object sender, EventArgs e)
         {
-            await Navigation.PopAllPopupAsync();
+            await Navigation.PopPopupAsync();
             Proccess.TrySetResult(false);
         }
 

@@ -17,11 +17,10 @@ namespace HelpDesk.Views
         {
             HeaderText = title;
             ContentText = msg;
-            // The label text must hold at least one '|', or reading the second part fails. For
-            // example, "Cancel|OK" gives Negativebtn "Cancel" and Positivebtn "OK", and any text
-            // after a second '|' is dropped.
+            // For two buttons, "Cancel|OK" gives Negativebtn "Cancel" and Positivebtn "OK", and any
+            // text after a second '|' is dropped; one button takes the whole label.
             Negativebtn = btnlabel.Split('|')[0];
-            Positivebtn = btnlabel.Split('|')[1];
+            Positivebtn = numberofbtn == 1 ? btnlabel : btnlabel.Split('|')[1];
         }
 
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Windows.Input;
 using Xamarin.Essentials;
 using Xamarin.Forms;
@@ -43,10 +44,9 @@ namespace HelpDesk.Views
         }
         async void NavigateClickAsync()
         {
-            // Convert.ToString uses the current culture, so on a device whose locale writes
-            // decimals with a comma (for example 12,97) the query string gets extra commas and the
-            // coordinates no longer split cleanly on the separator.
-            var url = new Uri("http://maps.google.com/maps?saddr=" + Convert.ToString(sourceLat) + "," + Convert.ToString(sourceLong) + "&daddr=" + Convert.ToString(destinationLat) + "," + Convert.ToString(destinationLong) + "&directionsmode=transit");
+            // InvariantCulture keeps "." as the decimal separator, so a comma locale (12,97) cannot
+            // add commas to the query string and break the coordinate pairs.
+            var url = new Uri("http://maps.google.com/maps?saddr=" + Convert.ToString(sourceLat, CultureInfo.InvariantCulture) + "," + Convert.ToString(sourceLong, CultureInfo.InvariantCulture) + "&daddr=" + Convert.ToString(destinationLat, CultureInfo.InvariantCulture) + "," + Convert.ToString(destinationLong, CultureInfo.InvariantCulture) + "&directionsmode=transit");
 
             // Both branches open the same URL, so the platform check has no effect on the result.
             if (Device.RuntimePlatform == "iOS")

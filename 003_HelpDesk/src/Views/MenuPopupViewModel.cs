@@ -82,6 +82,7 @@ namespace HelpDesk.Views
                 bool response = await alertPopup.Show();
                 if (response)
                 {
+                    await _navigation.PopPopupAsync();
                     // The main page is replaced before the logout call, so the user leaves the app
                     // screens even if the call fails or the device is offline.
                     Application.Current.MainPage = new NavigationPage(new LoginPage());

@@ -29,7 +29,7 @@ namespace HelpDesk.Views
 
             map.MapClicked += Map_MapClickedAsync;
 
-            OfficesList.IsVisible = false;
+            OfficesList.Opacity = 0;
         }
         
         private void Map_CameraChanged(object sender, CameraChangedEventArgs e)
@@ -46,7 +46,7 @@ namespace HelpDesk.Views
             
             // The search radius follows the current zoom because it is taken from the visible
             // region's radius.
-            List<HelpDeskCS> HelpDesk = GetHelpDeskOffice(e.Point, Convert.ToDouble(visibleRegion.Radius.Kilometers * 1000));
+            List<HelpDeskCS> HelpDesk = GetHelpDeskOffice(e.Point, Convert.ToDouble(visibleRegion.Radius.Kilometers));
 
             foreach (HelpDeskCS objHelpDeskCS in HelpDesk)
             {

@@ -133,14 +133,14 @@ namespace HelpDesk.Views
                         var phoneSanitize = string.Concat(office.HelpDeskPhoneNo.Where(c => !char.IsWhiteSpace(c)));
                         DependencyService.Get<IDialer>().Dial(phoneSanitize);
                     }
-                    // If Dial throws, this line is skipped and the empty catch leaves IsLblEnabled
-                    // false, which disables every later tap.
+                    // If Dial throws, the catch restores IsLblEnabled, so later taps still work.
                     IsLblEnabled = true;
                 }
 
             }
             catch (Exception)
             {
+                IsLblEnabled = true;
             }
         }
 
@@ -165,6 +165,7 @@ namespace HelpDesk.Views
             }
             catch (Exception)
             {
+                IsLblEnabled = true;
             }
         }
 

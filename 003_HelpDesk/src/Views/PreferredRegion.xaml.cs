@@ -142,12 +142,7 @@ namespace HelpDesk.Views
                 {
                     HomePageDataModel.IntlNo = currentRegion.GlobalHelpdeskno;
                     HomePageDataModel.HelpDeskNumber = currentRegion.HelpDeskNo;
-                    // IsHelpNumberAvailable is only ever set to true here and never reset to
-                    // false.
-                    if (!string.IsNullOrEmpty(currentRegion.HelpDeskNo))
-                    {
-                        HomePageDataModel.IsHelpNumberAvailable = true;
-                    }
+                    HomePageDataModel.IsHelpNumberAvailable = !string.IsNullOrEmpty(currentRegion.HelpDeskNo);
                 }
                 
               

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Runtime.CompilerServices;
+using System.Threading.Tasks;
 using System.Windows.Input;
 using HelpDesk.Database;
 using HelpDesk.Model;
@@ -223,14 +224,14 @@ namespace HelpDesk.Views
                         }
                         else
                         {
-                            // Submit is async void and not awaited, so IsLblEnabled is re-enabled
-                            // before the request finishes.
-                            Submit();
+                            // Submit is awaited, so IsLblEnabled stays off until the request
+                            // finishes.
+                            await Submit();
                         }
                     }
                     else
                     {
-                        Submit();
+                        await Submit();
                     }
 
                 }
@@ -303,7 +304,7 @@ namespace HelpDesk.Views
         /// Every field must be filled, and the problem text must differ from the placeholder,
         /// before anything is sent.
         /// </summary>
-        private async void Submit()
+        private async Task Submit()
         {
             date = SelectedDate.ToShortDateString();
             if (!String.IsNullOrEmpty(PhoneNumber) && !String.IsNullOrEmpty(ProblemText) && !String.IsNullOrEmpty(SelectedZone) && ProblemText != Placeholder)
@@ -327,9 +328,10 @@ namespace HelpDesk.Views
                     // database; if it throws, ISTDate and ISTTime stay unset and the request is
                     // still sent.
                     TimeZoneInfo INDIAN_ZONE = TimeZoneInfo.FindSystemTimeZoneById("Asia/Calcutta");
-                    // The selected DateTime has Unspecified kind, so ConvertTime treats it as
-                    // device local time, not the chosen SelectedZone.
-                    DateTime dtInAnotherZone = TimeZoneInfo.ConvertTime(SelectedDate.Add(SelectedTime), INDIAN_ZONE);
+                    // The selected time is in the chosen zone, whose id follows the "(GMT+hh:mm) "
+                    // label of SelectedZone.
+                    TimeZoneInfo selectedZone = TimeZoneInfo.FindSystemTimeZoneById(SelectedZone.Substring(SelectedZone.IndexOf(") ") + 2));
+                    DateTime dtInAnotherZone = TimeZoneInfo.ConvertTime(SelectedDate.Add(SelectedTime), selectedZone, INDIAN_ZONE);
 
                     // The "s" format gives a sortable ISO value such as "2024-01-05T00:00:00".
                     string date = string.Format("{0:s}", dtInAnotherZone.Date);
@@ -370,8 +372,8 @@ namespace HelpDesk.Views
                 }
                 else if (response == null)
                 {
-                    // The loading popup is still open here; the pause lets the alert show before
-                    // the popup is removed.
+                    // The loading popup is closed above; the pause lets the alert show before the
+                    // alert itself is removed.
                     await CommonAlerts.ShowAlert("Your request failed", null, "Internal Server Error", null, null, 0, false);
                     await System.Threading.Tasks.Task.Delay(2000);
                     await navigation.PopPopupAsync();

@@ -106,13 +106,15 @@ namespace HelpDesk.Views
                             break;
                         case Device.Android:
                             // The timestamp gives each Android download a distinct file name, e.g.
-                            // "010224031530ITHelp" for 1 Feb 2024 at 03:15:30; "hh" is the 12-hour
-                            // clock, so AM and PM runs can collide.
-                            await DependencyService.Get<IDownloader>().DownloadIndivisualFile(_url, DateTime.Now.ToString($"ddMMyyhhmmss") + "ITHelp");
+                            // "010224151530ITHelp" for 1 Feb 2024 at 15:15:30 on the 24-hour clock.
+                            await DependencyService.Get<IDownloader>().DownloadIndivisualFile(_url, DateTime.Now.ToString($"ddMMyyHHmmss") + "ITHelp");
                             break;
                         default:
                             break;
                     }
+                    // Only the loader pushed above is popped; with the permission refused this
+                    // popup stays.
+                    await Navigation.PopPopupAsync();
                 }
                 else if (status_perm != PermissionStatus.Unknown)
                 {
@@ -125,51 +127,58 @@ namespace HelpDesk.Views
                         DependencyService.Get<ILocation>().OpenSetting();
                     }
                 }
-                // Runs on every path, including a refused permission, so one popup is always
-                // popped.
-                await Navigation.PopPopupAsync();
             }
             catch (Exception ex)
             {
                 Microsoft.AppCenter.Crashes.Crashes.TrackError(ex);
-                // The fallback repeats the permission flow, but uses a fixed Android file name and
-                // does not set App.ForceUpdateFlag before opening settings.
-                var status_perm = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
-                if (status_perm != PermissionStatus.Granted)
+                // The fallback runs in its own try, so a second failure is reported, not thrown
+                // out of this async void method.
+                try
                 {
-                    if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
+                    // The fallback repeats the permission flow, but uses a fixed Android file name
+                    // and does not set App.ForceUpdateFlag before opening settings.
+                    var status_perm = await CrossPermissions.Current.CheckPermissionStatusAsync(Permission.Storage);
+                    if (status_perm != PermissionStatus.Granted)
                     {
-                        // Pops the top popup before showing the alert, so the rationale is not
-                        // stacked over the loading popup.
-                        await Application.Current.MainPage.Navigation.PopPopupAsync();
-                        await Application.Current.MainPage.Navigation.PushPopupAsync(new AlertPopup("Permission", null, "Please Grand Storage Permission to Download the app!!", "", "OK"));
+                        if (await CrossPermissions.Current.ShouldShowRequestPermissionRationaleAsync(Permission.Storage))
+                        {
+                            // Pops the top popup before showing the alert, so the rationale is
+                            // not stacked over the loading popup.
+                            await Application.Current.MainPage.Navigation.PopPopupAsync();
+                            await Application.Current.MainPage.Navigation.PushPopupAsync(new AlertPopup("Permission", null, "Please Grand Storage Permission to Download the app!!", "", "OK"));
+                        }
+                        var results = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Storage });
+                        status_perm = results[Permission.Storage];
                     }
-                    var results = await CrossPermissions.Current.RequestPermissionsAsync(new[] { Permission.Storage });
-                    status_perm = results[Permission.Storage];
+                    if (status_perm == PermissionStatus.Granted)
+                    {
+                        switch (Device.RuntimePlatform)
+                        {
+                            case Device.iOS:
+                                await DependencyService.Get<IDownloader>().DownloadFile(_url);
+                                break;
+                            case Device.Android:
+                                await DependencyService.Get<IDownloader>().DownloadIndivisualFile(_url,"IT Help");
+                                break;
+                            default:
+                                break;
+                        }
+                    }
+                    else if (status_perm != PermissionStatus.Unknown)
+                    {
+                        var id = new CustomAlertPage(2, "Permission", "Please Grand Storage Permission to Download the app!!", "Cancel|Settings");
+                        if (await id.Show())
+                        {
+                            DependencyService.Get<ILocation>().OpenSetting();
+                        }
+                    }
+                    await Navigation.PopPopupAsync();
                 }
-                if (status_perm == PermissionStatus.Granted)
+                catch (Exception retryEx)
                 {
-                    switch (Device.RuntimePlatform)
-                    {
-                        case Device.iOS:
-                            await DependencyService.Get<IDownloader>().DownloadFile(_url);
-                            break;
-                        case Device.Android:
-                            await DependencyService.Get<IDownloader>().DownloadIndivisualFile(_url,"IT Help");
-                            break;
-                        default:
-                            break;
-                    }
+                    Microsoft.AppCenter.Crashes.Crashes.TrackError(retryEx);
+                    await Navigation.PopPopupAsync();
                 }
-                else if (status_perm != PermissionStatus.Unknown)
-                {
-                    var id = new CustomAlertPage(2, "Permission", "Please Grand Storage Permission to Download the app!!", "Cancel|Settings");
-                    if (await id.Show())
-                    {
-                        DependencyService.Get<ILocation>().OpenSetting();
-                    }
-                }
-                await Navigation.PopPopupAsync();
             }
         }
 
