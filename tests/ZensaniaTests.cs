@@ -1,10 +1,17 @@
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json;
 using PinAuthentication.Models;
 using Rg.Plugins.Popup.Services;
 using StandIn;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 using ZENSANIA;
+using ZENSANIA.DependencyImpl;
 using ZENSANIA.Droid;
+using ZENSANIA.Droid.DependencyImpl;
+using ZENSANIA.Model.ServiceModel;
+using ZENSANIA.Service.WebService;
 
 namespace Tests
 {
@@ -79,6 +86,48 @@ namespace Tests
 
             Assert.Contains("No apps found for \"payroll\"", screen.Do("type Search by app name payroll"));
             Assert.Contains("- Available Apps", screen.Do("type Search by app name "));
+        }
+
+        [Fact]
+        public void OneClientAnswersEachCallItMakes()
+        {
+            Server.Start();
+            ServiceConstants.IsZENSANIAService = true;
+            var client = new RestApiClient { ApiUrlBase = ServiceConstants.ZENSANIA_BASE_URL };
+            var request = new RequestInfo { Endpoint = "/ForceUpdateByAppName", HttpMethod = HttpMethod.POST, RequestBody = "{\"AppName\":\"ZENSANIA\",\"Device_OS\":\"Android\",\"CurrentVersion\":\"1.0.0\"}" };
+            for (var call = 0; call < 2; call++)
+                Assert.Equal(1, client.GetServiceResponse<BaseResponse>(request).Result?.StatusCode);
+        }
+
+        [Fact]
+        public void TwoDownloadsAtOnceEachReportTheirOwnApp()
+        {
+            var screen = StartAsGuest();
+            var downloader = new AndroidDownloader();
+            var reported = new List<int>();
+            downloader.OnFileDownloaded += (sender, e) => reported.Add(e.FileSaved ? e.UserState : -e.UserState);
+            MainLoop.Current.Run(() =>
+            {
+                _ = downloader.DownloadFile(Servers.Url + "/ZENSANIAService/files/com.fentavio.ace-3.0.1.apk", "", 1);
+                _ = downloader.DownloadFile(Servers.Url + "/ZENSANIAService/files/com.fentavio.ithelp-2.1.0.apk", "", 2);
+            });
+            screen.Wait(5);
+            Assert.Equal(new[] { 1, 2 }, reported.OrderBy(id => id));
+        }
+
+        [Fact]
+        public void APhotosLogoIsReadAndWrittenAsJson()
+        {
+            Assert.Null(JsonConvert.DeserializeObject<Photo>("{\"id\":\"7\",\"AppLogo\":\"logo.png\"}").AppLogo);
+            Assert.Equal("{\"id\":\"7\",\"AppLogo\":null}", JsonConvert.SerializeObject(new Photo { id = "7", AppLogo = "logo.png" }));
+        }
+
+        [Fact]
+        public void AUserNameSignInLeavesChangePinOutOfTheMenu()
+        {
+            var menu = StartSignedIn().Do("menu");
+            Assert.Contains("| Logout", menu);
+            Assert.DoesNotContain("Change PIN", menu);
         }
 
         [Fact]

@@ -387,9 +387,11 @@ namespace ZENSANIA
                                     // Keep the final status on screen for 3 s, then drop the entry
                                     // and send "ChangeInstallStatus" so pages rebuild from the
                                     // shorter list.
+                                    // The entry is held before the wait, as the list can change meanwhile.
+                                    var finished = appUpdateStatus[i];
                                     await Task.Delay(3000);
-                                    if (appUpdateStatus != null && appUpdateStatus.Count > 0 && appUpdateStatus[i] != null)
-                                        appUpdateStatus.Remove(appUpdateStatus[i]);
+                                    if (appUpdateStatus != null && appUpdateStatus.Count > 0 && finished != null)
+                                        appUpdateStatus.Remove(finished);
                                     MessagingCenter.Send<App>(this, "ChangeInstallStatus");
 
                                     if (Device.OS == TargetPlatform.iOS)
@@ -415,28 +417,28 @@ namespace ZENSANIA
                             if (appUpdateStatus[i].ID == e.UserState)
                             {
                                 appUpdateStatus[i].InstallStstus = "Install Failed";
-                            }
 
-                            // A failed save is logged to App Center Analytics, and the user is
-                            // told it is a server problem.
-                            Analytics.TrackEvent("The Apk is not available on the Server.", null);
-                            await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("ZENSANIA", "There is some server issue. Please try again later", "OK");
+                                // A failed save is logged to App Center Analytics, and the user is
+                                // told it is a server problem.
+                                Analytics.TrackEvent("The Apk is not available on the Server.", null);
+                                await Xamarin.Forms.Application.Current.MainPage.DisplayAlert("ZENSANIA", "There is some server issue. Please try again later", "OK");
 
-                            // On the detail screen the failed entry is kept and sent, so the
-                            // screen can show "Install Failed". Elsewhere it is removed from the
-                            // list.
-                            if (IsAppDetailScreen)
-                            {
-                                if (appUpdateStatus != null && appUpdateStatus.Count > 0 && appUpdateStatus[i] != null)
-                                    MessagingCenter.Send<App, AppUpdateStatus>(this, "UpdatePorgressInstallStatus", appUpdateStatus[i]);
-                                break;
+                                // On the detail screen the failed entry is kept and sent, so the
+                                // screen can show "Install Failed". Elsewhere it is removed from the
+                                // list.
+                                if (IsAppDetailScreen)
+                                {
+                                    if (appUpdateStatus != null && appUpdateStatus.Count > 0 && appUpdateStatus[i] != null)
+                                        MessagingCenter.Send<App, AppUpdateStatus>(this, "UpdatePorgressInstallStatus", appUpdateStatus[i]);
+                                    break;
+                                }
+                                else
+                                {
+                                    if (appUpdateStatus != null && appUpdateStatus.Count > 0 && appUpdateStatus[i] != null)
+                                        appUpdateStatus.Remove(appUpdateStatus[i]);
+                                    break;
+                                } 
                             }
-                            else
-                            {
-                                if (appUpdateStatus != null && appUpdateStatus.Count > 0 && appUpdateStatus[i] != null)
-                                    appUpdateStatus.Remove(appUpdateStatus[i]);
-                                break;
-                            } 
                         }
                     }
                 }
@@ -483,15 +485,14 @@ namespace ZENSANIA
                                 HorizontalList.ListOrientation = StackOrientation.Vertical;
                                 await navigation.PushPopupAsync(new AuthLoadingPopup(null, "Logging out..."));
 
-                                // SessionID must parse as an Int16. Text that is not a number, or
-                                // is outside -32768..32767, throws and ends in the generic error
-                                // popup. LoginDateTime is sent as year-month-day with no time of
-                                // day.
+                                // SessionID must parse as an Int32. Text that is not a number
+                                // throws and ends in the generic error popup. LoginDateTime is sent
+                                // as year-month-day with no time of day.
                                 string value = await WebServiceMethods.LogoutApp(new AppLogoutReq()
                                 {
                                     baseInfo =
                                     {
-                                        SessionID = Convert.ToInt16(DataModel.userdetails.Table1[0].SessionID),
+                                        SessionID = Convert.ToInt32(DataModel.userdetails.Table1[0].SessionID),
                                         TokenID = DataModel.Token,
                                         TimeOutInterval = 20,
                                         LoginDateTime = DataModel.userdetails.Table[0].curLoginDateTime.ToString("yyyy-MM-dd"),
@@ -523,6 +524,8 @@ namespace ZENSANIA
                                 {
                                     await navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Internal Server Error", null, "Ok", 0, true));
                                     await Task.Delay(3000);
+                                    await navigation.PopPopupAsync();
+                                    // Then the "Logging out..." popup under the alert.
                                     await navigation.PopPopupAsync();
                                 }
                             }
@@ -755,10 +758,10 @@ namespace ZENSANIA
                                 {
                                     mobileAttributes =
                                     {
-                                        UserId = DataModel.userdetails.Table == null || string.IsNullOrEmpty(DataModel.userdetails.Table[0].User_ID) ? 0 : Convert.ToInt16(DataModel.userdetails.Table[0].User_ID),
+                                        UserId = DataModel.userdetails.Table == null || string.IsNullOrEmpty(DataModel.userdetails.Table[0].User_ID) ? 0 : Convert.ToInt32(DataModel.userdetails.Table[0].User_ID),
                                         DeviceType = Device.Idiom == TargetIdiom.Phone ? "Phone" : "Tab",
                                         DeviceOS = Device.RuntimePlatform == "iOS" ? "iOS" : "Android",
-                                        UserDesignation = Convert.ToInt16(DataModel.userdetails.Table[0].User_Designation),
+                                        UserDesignation = Convert.ToInt32(DataModel.userdetails.Table[0].User_Designation),
                                         PageNo = 1,
                                         SessionID = DataModel.userdetails.Table1[0].SessionID,
                                         TokenID = DataModel.Token
@@ -787,7 +790,12 @@ namespace ZENSANIA
             }
             catch (Exception ex)
             {
-                throw ex;
+                // Reported as the other handlers here do; a throw would leave this async void
+                // method and end the app.
+                Crashes.TrackError(ex);
+                await Current.MainPage.Navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please try again later", null));
+                await Task.Delay(2000);
+                await Current.MainPage.Navigation.PopPopupAsync();
             }
         }
         #endregion

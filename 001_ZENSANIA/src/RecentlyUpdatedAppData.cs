@@ -27,9 +27,9 @@ namespace ZENSANIA
         public string id { get; set; }
 
         /// <summary>
-        /// ItemConverterType applies to items of a collection, while AppLogo is a single value.
+        /// AppLogo is a single value, so the app's own converter is set on the property itself.
         /// </summary>
-        [JsonProperty(ItemConverterType = typeof(ImageSourceConverter))]
+        [JsonConverter(typeof(Converter.ImageSourceConverter))]
         public Xamarin.Forms.ImageSource AppLogo { get; set; }
     }
 }

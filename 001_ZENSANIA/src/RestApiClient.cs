@@ -104,15 +104,20 @@ namespace ZENSANIA
 				String Uri = this.ApiUrlBase + theRequest.Endpoint;
 				// 49999999 bytes is about 47.7 MiB. A larger buffered response makes the read
 				// throw, and the outer catch then returns default(T).
-				this.client.MaxResponseContentBufferSize = 49999999;
+				// An HttpClient's settings can change only before its first request, so a later call
+				// on this instance sets only what differs.
+				if (this.client.MaxResponseContentBufferSize != 49999999)
+					this.client.MaxResponseContentBufferSize = 49999999;
 
 				if (Timeout != null)
 				{
-					this.client.Timeout = Timeout.Value;
+					if (this.client.Timeout != Timeout.Value)
+						this.client.Timeout = Timeout.Value;
 				}
 				else
 				{
-					this.client.Timeout = TimeSpan.FromSeconds(30);
+					if (this.client.Timeout != TimeSpan.FromSeconds(30))
+						this.client.Timeout = TimeSpan.FromSeconds(30);
 				}
 
 				if (theRequest.AdditionalRequestHeaders != null)
@@ -121,6 +126,7 @@ namespace ZENSANIA
 					{
 						// These headers are added to the client's DefaultRequestHeaders. They are
 						// sent with every later request from this instance, not just this one.
+						client.DefaultRequestHeaders.Remove(item.Key);
 						client.DefaultRequestHeaders.Add(item.Key, item.Value);
 					}
 				}
@@ -131,7 +137,7 @@ namespace ZENSANIA
 					// Example: user "a" and password "b" give "a:b", which becomes "YTo=", sent as
 					// "Basic YTo=".
 					authInfo = Convert.ToBase64String(Encoding.Default.GetBytes(authInfo));
-					client.DefaultRequestHeaders.Add("Authorization", "Basic " + authInfo);
+					client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", authInfo);
 				}
 
 				var headerMediaType = "application/json";
@@ -152,6 +158,9 @@ namespace ZENSANIA
 						}
 						catch (Exception ex)
 						{
+							// A failed post leaves no response of its own to read; the outer catch
+							// returns default(T).
+							throw;
 						}
 						// The match is on the reason text, not the status code. Callers read the
 						// server's error body from TempRecords after a Bad Request.
@@ -335,21 +344,27 @@ namespace ZENSANIA
 			try
 			{
 				String Uri = this.ApiUrlBase + theRequest.Endpoint;
-				this.client.MaxResponseContentBufferSize = 49999999;
+				// An HttpClient's settings can change only before its first request, so a later call
+				// on this instance sets only what differs.
+				if (this.client.MaxResponseContentBufferSize != 49999999)
+					this.client.MaxResponseContentBufferSize = 49999999;
 
 				if (Timeout != null)
 				{
-					TimeSpan.FromSeconds(60);
+					if (this.client.Timeout != Timeout.Value)
+						this.client.Timeout = Timeout.Value;
 				}
 				else
 				{
-					this.client.Timeout = TimeSpan.FromSeconds(80);
+					if (this.client.Timeout != TimeSpan.FromSeconds(80))
+						this.client.Timeout = TimeSpan.FromSeconds(80);
 				}
 
 				if (theRequest.AdditionalRequestHeaders != null)
 				{
 					foreach (KeyValuePair<string, string> item in theRequest.AdditionalRequestHeaders)
 					{
+						client.DefaultRequestHeaders.Remove(item.Key);
 						client.DefaultRequestHeaders.Add(item.Key, item.Value);
 					}
 				}
@@ -358,7 +373,7 @@ namespace ZENSANIA
 				{
 					var authInfo = ServiceConstants.ServiceZENSANIAUsername + ":" + ServiceConstants.ServiceZensaNiaPassword;
 					authInfo = Convert.ToBase64String(Encoding.Default.GetBytes(authInfo));
-					client.DefaultRequestHeaders.Add("Authorization", "Basic " + authInfo);
+					client.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Basic", authInfo);
 				}
 
 				var headerMediaType = "application/json";
@@ -480,21 +495,27 @@ namespace ZENSANIA
 			try
 			{
 				String Uri = this.ApiUrlBase + theRequest.Endpoint;
-				this.client.MaxResponseContentBufferSize = 49999999;
+				// An HttpClient's settings can change only before its first request, so a later call
+				// on this instance sets only what differs.
+				if (this.client.MaxResponseContentBufferSize != 49999999)
+					this.client.MaxResponseContentBufferSize = 49999999;
 
 				if (Timeout != null)
 				{
-					this.client.Timeout = Timeout.Value;
+					if (this.client.Timeout != Timeout.Value)
+						this.client.Timeout = Timeout.Value;
 				}
 				else
 				{
-					this.client.Timeout = TimeSpan.FromSeconds(30);
+					if (this.client.Timeout != TimeSpan.FromSeconds(30))
+						this.client.Timeout = TimeSpan.FromSeconds(30);
 				}
 
 				if (theRequest.AdditionalRequestHeaders != null)
 				{
 					foreach (KeyValuePair<string, string> item in theRequest.AdditionalRequestHeaders)
 					{
+						client.DefaultRequestHeaders.Remove(item.Key);
 						client.DefaultRequestHeaders.Add(item.Key, item.Value);
 					}
 				}
@@ -638,25 +659,32 @@ namespace ZENSANIA
 			try
 			{
 				String Uri = this.ApiUrlBase + theRequest.Endpoint;
-				this.client.MaxResponseContentBufferSize = 49999999;
+				// An HttpClient's settings can change only before its first request, so a later call
+				// on this instance sets only what differs.
+				if (this.client.MaxResponseContentBufferSize != 49999999)
+					this.client.MaxResponseContentBufferSize = 49999999;
 
 				if (Timeout != null)
 				{
-					this.client.Timeout = Timeout.Value;
+					if (this.client.Timeout != Timeout.Value)
+						this.client.Timeout = Timeout.Value;
 				}
 				else
 				{
-					this.client.Timeout = TimeSpan.FromSeconds(30);
+					if (this.client.Timeout != TimeSpan.FromSeconds(30))
+						this.client.Timeout = TimeSpan.FromSeconds(30);
 				}
 
 				if (theRequest.AdditionalRequestHeaders != null)
 				{
 					foreach (KeyValuePair<string, string> item in theRequest.AdditionalRequestHeaders)
 					{
+						client.DefaultRequestHeaders.Remove(item.Key);
 						client.DefaultRequestHeaders.Add(item.Key, item.Value);
 					}
 				}
 				// An empty AccessToken still sends the header, with an empty value.
+				client.DefaultRequestHeaders.Remove("X-Authorization");
 				client.DefaultRequestHeaders.Add("X-Authorization", AccessToken);
 				var headerMediaType = "application/x-www-form-urlencoded";
 				StringContent httpContent = null;

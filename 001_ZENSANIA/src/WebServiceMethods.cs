@@ -164,14 +164,14 @@ namespace ZENSANIA
                 { AutomaticDecompression = System.Net.DecompressionMethods.GZip }))
                 {
                     Uri uri = new Uri(URI);
-                    HttpResponseMessage response = httpClient.GetAsync(uri).Result;
+                    HttpResponseMessage response = await httpClient.GetAsync(uri);
 
                     if (response.IsSuccessStatusCode)
                     {
                         // The image is read fully into memory so the stream factory can run more
                         // than once, with each call getting a fresh MemoryStream over the same
                         // bytes.
-                        Byte[] content = response.Content.ReadAsByteArrayAsync().Result;
+                        Byte[] content = await response.Content.ReadAsByteArrayAsync();
                         return ImageSource.FromStream(() => new MemoryStream(content));
                     }
                     // A non-success status gives null rather than an empty image.
@@ -211,9 +211,9 @@ namespace ZENSANIA
                 var str = basicAuthentication;
                 client.Headers.Add("Authorization", str);
 
-                // UploadString blocks until the reply arrives and throws WebException on a
-                // non-success status, which the catch below handles.
-                var result = client.UploadString(ServiceConstants.ZENSANIA_BASE_URL + "/AppLandingPage", "POST", dataString);
+                // The upload is awaited, so the caller's thread is free until the reply arrives; a
+                // non-success status throws WebException, which the catch below handles.
+                var result = await client.UploadStringTaskAsync(ServiceConstants.ZENSANIA_BASE_URL + "/AppLandingPage", "POST", dataString);
                 if (result != null && result != "")
                 {
                     // AppLandingPageResult holds a string, not an object. That string is either
@@ -232,9 +232,8 @@ namespace ZENSANIA
                                 apps.App_ID = appLandingPage.App_ID;
                                 apps.App_logo = appLandingPage.App_logo;
                                 apps.APP_OS = appLandingPage.APP_OS;
-                                // Line breaks are stripped only from the stored title. The scheme
-                                // lookup below still compares the raw server title, so a title
-                                // with an embedded line break matches none of the fixed names.
+                                // Line breaks are stripped from the stored title, and the scheme
+                                // lookup below compares that stripped title.
                                 apps.APP_TITLE = appLandingPage.APP_TITLE.Replace("\r\n", "").Replace("\r", "").Replace("\n", "");
                                 apps.UserAppStatus = "false";
                                 apps.APP_SIZE = appLandingPage.APP_SIZE;
@@ -252,31 +251,31 @@ namespace ZENSANIA
                                 {
                                     // TrimEnd lets titles with trailing spaces still match. The
                                     // comparison is otherwise exact and case-sensitive.
-                                    if (appLandingPage.APP_TITLE.TrimEnd() == "Fentavio IT Help")
+                                    if (apps.APP_TITLE.TrimEnd() == "Fentavio IT Help")
                                     {
                                         apps.Package_Name = "ITHelp://";
                                     }
-                                    else if (appLandingPage.APP_TITLE.TrimEnd() == "Job Feed")
+                                    else if (apps.APP_TITLE.TrimEnd() == "Job Feed")
                                     {
                                         apps.Package_Name = "MyAssignment://";
                                     }
-                                    else if (appLandingPage.APP_TITLE.TrimEnd() == "Fentavio ACE")
+                                    else if (apps.APP_TITLE.TrimEnd() == "Fentavio ACE")
                                     {
                                         apps.Package_Name = "FentavioACE://";
                                     }
-                                    else if (appLandingPage.APP_TITLE.TrimEnd() == "Talent News")
+                                    else if (apps.APP_TITLE.TrimEnd() == "Talent News")
                                     {
                                         apps.Package_Name = "talent://";
                                     }
-                                    else if (appLandingPage.APP_TITLE.TrimEnd() == "VMA")
+                                    else if (apps.APP_TITLE.TrimEnd() == "VMA")
                                     {
                                         apps.Package_Name = "VisitorMobile://";
                                     }
-                                    else if (appLandingPage.APP_TITLE.TrimEnd() == "Approval Center")
+                                    else if (apps.APP_TITLE.TrimEnd() == "Approval Center")
                                     {
                                         apps.Package_Name = "ApprovalCenter://";
                                     }
-                                    else if (appLandingPage.APP_TITLE.TrimEnd() == "CRES SmartOffice")
+                                    else if (apps.APP_TITLE.TrimEnd() == "CRES SmartOffice")
                                     {
                                         apps.Package_Name = "smartoffice://";
                                     }
@@ -409,7 +408,7 @@ namespace ZENSANIA
                 var str = basicAuthentication;
                 client.Headers.Add("Authorization", str);
 
-                var webResponse = client.UploadString(ServiceConstants.ZENSANIA_BASE_URL + "/AppDetails", "POST", dataString);
+                var webResponse = await client.UploadStringTaskAsync(ServiceConstants.ZENSANIA_BASE_URL + "/AppDetails", "POST", dataString);
                 // The body is a JSON string literal that wraps the real JSON. The first
                 // DeserializeObject unwraps it, and the result is compared against the sentinel
                 // before the second parse.
@@ -472,7 +471,7 @@ namespace ZENSANIA
                 var str = basicAuthentication;
                 client.Headers.Add("Authorization", str);
 
-                var webResponse = client.UploadString(ServiceConstants.ZENSANIA_BASE_URL + "/GetRatingGraph", "POST", dataString);
+                var webResponse = await client.UploadStringTaskAsync(ServiceConstants.ZENSANIA_BASE_URL + "/GetRatingGraph", "POST", dataString);
                 if (JsonConvert.DeserializeObject(webResponse.ToString()).ToString() != "No Results Found")
                 {
                     JsonSerializerSettings jsonSerializerSetting = new JsonSerializerSettings()
@@ -536,7 +535,7 @@ namespace ZENSANIA
             }
             catch (Exception ex)
             {
-                DataModel.AppLandingdetailPageData = null;
+                DataModel.AppRatingDetail = null;
                 return null;
             }
         }
@@ -563,7 +562,7 @@ namespace ZENSANIA
                 var str = basicAuthentication;
                 client.Headers.Add("Authorization", str);
 
-                var webResponse = client.UploadString(ServiceConstants.ZENSANIA_BASE_URL + "/MobileSearchApplication", "POST", dataString);
+                var webResponse = await client.UploadStringTaskAsync(ServiceConstants.ZENSANIA_BASE_URL + "/MobileSearchApplication", "POST", dataString);
                 // The response is unwrapped in layers: first the outer string literal, then the
                 // MobileSearchApplicationResult property, which holds an array.
                 List<MobileSearchApplicationResult> SearchResults = JsonConvert.DeserializeObject<List<MobileSearchApplicationResult>>(JArray.Parse(JObject.Parse(JsonConvert.DeserializeObject(webResponse.ToString()).ToString())["MobileSearchApplicationResult"].ToString()).ToString());

@@ -24,6 +24,8 @@ namespace ZENSANIA.Droid.DependencyImpl
         string pathToNewFile = "", pathToNewFile_new = "",pathToNewFile_indivisual="";
         public static System.Net.WebClient webClient;
         int ID;
+        // Each running download's ID and file by its client, as several can run at once.
+        readonly System.Collections.Generic.Dictionary<System.Net.WebClient, (int ID, string Path)> downloads = new System.Collections.Generic.Dictionary<System.Net.WebClient, (int ID, string Path)>();
         long TotalBytes;
         int iPorgress;
         string strCurrentProgress="";
@@ -47,11 +49,12 @@ namespace ZENSANIA.Droid.DependencyImpl
 
                 pathToNewFile = System.IO.Path.Combine(downloadsDir, System.IO.Path.GetFileName(url));
 
+                this.ID = _ID;
+                downloads[webClient] = (_ID, pathToNewFile);
                 if (CrossConnectivity.Current.IsConnected == true)
                 {
-                    webClient.OpenRead(url);
+                    webClient.OpenRead(url).Dispose();
                     TotalBytes = System.Convert.ToInt64(webClient.ResponseHeaders["Content-Length"]);
-                    this.ID = _ID;
                     await webClient.DownloadFileTaskAsync(new System.Uri(url), pathToNewFile);
                 }
                 else
@@ -85,11 +88,12 @@ namespace ZENSANIA.Droid.DependencyImpl
 
                 pathToNewFile_indivisual = System.IO.Path.Combine(downloadsDir, System.IO.Path.GetFileName(url));
 
+                this.ID = _ID;
+                downloads[webClient] = (_ID, pathToNewFile_indivisual);
                 if (CrossConnectivity.Current.IsConnected == true)
                 {
-                    webClient.OpenRead(url);
+                    webClient.OpenRead(url).Dispose();
                     TotalBytes = System.Convert.ToInt64(webClient.ResponseHeaders["Content-Length"]);
-                    this.ID = _ID;
                     await webClient.DownloadFileTaskAsync(new System.Uri(url), pathToNewFile_indivisual);
                 }
                 else
@@ -125,11 +129,12 @@ namespace ZENSANIA.Droid.DependencyImpl
 
                 pathToNewFile_new = System.IO.Path.Combine(downloadsDir, System.IO.Path.GetFileName(url));
 
+                this.ID = _ID;
+                downloads[webClient] = (_ID, pathToNewFile_new);
                 if (CrossConnectivity.Current.IsConnected == true)
                 {
-                    webClient.OpenRead(url);
+                    webClient.OpenRead(url).Dispose();
                     TotalBytes = System.Convert.ToInt64(webClient.ResponseHeaders["Content-Length"]);
-                    this.ID = _ID;
                     await webClient.DownloadFileTaskAsync(new System.Uri(url), pathToNewFile_new);
                 }
                 else
@@ -152,6 +157,10 @@ namespace ZENSANIA.Droid.DependencyImpl
 
         async void Completed(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            // The client that finished, with its download's ID and file; another download may have
+            // started since.
+            var client = (System.Net.WebClient)sender;
+            var (downloadID, downloadPath) = downloads[client];
             try
             {
 
@@ -159,20 +168,20 @@ namespace ZENSANIA.Droid.DependencyImpl
                 {
                     if (OnFileDownloaded != null)
                     {
-                        OnFileDownloaded(this, new DownloadEventArgs(false, ID));
+                        OnFileDownloaded(this, new DownloadEventArgs(false, downloadID));
                     }
-                    webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                    webClient.DownloadFileCompleted -= Completed;
+                    client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                    client.DownloadFileCompleted -= Completed;
                     return;
                 }
 
                 if (e.Cancelled)
                 {
-                    webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                    webClient.DownloadFileCompleted -= Completed;
+                    client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                    client.DownloadFileCompleted -= Completed;
 
                     webClient = new System.Net.WebClient();
-                    webClient.Dispose();
+                    client.Dispose();
 
                     return;
                 }
@@ -181,16 +190,16 @@ namespace ZENSANIA.Droid.DependencyImpl
                 {
                     if (OnFileDownloaded != null)
                     {
-                        OnFileDownloaded(this, new DownloadEventArgs(true, ID));
+                        OnFileDownloaded(this, new DownloadEventArgs(true, downloadID));
                     }
 
 
-                    webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                    webClient.DownloadFileCompleted -= Completed;
+                    client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                    client.DownloadFileCompleted -= Completed;
 
                     iPorgress = 0;
                     await System.Threading.Tasks.Task.Delay(3000);
-                    Java.IO.File toInstallAppFile= new Java.IO.File(pathToNewFile);
+                    Java.IO.File toInstallAppFile= new Java.IO.File(downloadPath);
 
                     if ((int)Build.VERSION.SdkInt >= 24)
                     {
@@ -207,7 +216,7 @@ namespace ZENSANIA.Droid.DependencyImpl
                     else
                     {
                         Intent promptInstall = new Intent(Intent.ActionView)
-                            .SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(pathToNewFile)), "application/vnd.android.package-archive");
+                            .SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(downloadPath)), "application/vnd.android.package-archive");
                         Xamarin.Forms.Forms.Context.StartActivity(promptInstall);
                     }
 
@@ -221,17 +230,21 @@ namespace ZENSANIA.Droid.DependencyImpl
             {
                 if (OnFileDownloaded != null)
                 {
-                    OnFileDownloaded(this, new DownloadEventArgs(false, ID));
+                    OnFileDownloaded(this, new DownloadEventArgs(false, downloadID));
                 }
 
-                webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                webClient.DownloadFileCompleted -= Completed;
+                client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                client.DownloadFileCompleted -= Completed;
             }
         }
 
 
         async void CompletedIndivisualApp(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            // The client that finished, with its download's ID and file; another download may have
+            // started since.
+            var client = (System.Net.WebClient)sender;
+            var (downloadID, downloadPath) = downloads[client];
             try
             {
 
@@ -239,20 +252,20 @@ namespace ZENSANIA.Droid.DependencyImpl
                 {
                     if (OnFileDownloaded != null)
                     {
-                        OnFileDownloaded(this, new DownloadEventArgs(false, ID));
+                        OnFileDownloaded(this, new DownloadEventArgs(false, downloadID));
                     }
 
-                    webClient.DownloadFileCompleted -= CompletedIndivisualApp;
+                    client.DownloadFileCompleted -= CompletedIndivisualApp;
                     return;
                 }
 
                 if (e.Cancelled)
                 {
-                    webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                    webClient.DownloadFileCompleted -= CompletedIndivisualApp;
+                    client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                    client.DownloadFileCompleted -= CompletedIndivisualApp;
 
                     webClient = new System.Net.WebClient();
-                    webClient.Dispose();
+                    client.Dispose();
 
                     return;
                 }
@@ -261,16 +274,16 @@ namespace ZENSANIA.Droid.DependencyImpl
                 {
                     if (OnFileDownloaded != null)
                     {
-                        OnFileDownloaded(this, new DownloadEventArgs(true, ID));
+                        OnFileDownloaded(this, new DownloadEventArgs(true, downloadID));
                     }
 
 
-                    webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                    webClient.DownloadFileCompleted -= CompletedIndivisualApp;
+                    client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                    client.DownloadFileCompleted -= CompletedIndivisualApp;
 
                     iPorgress = 0;
                     await System.Threading.Tasks.Task.Delay(3000);
-                    Java.IO.File toInstallAppFile = new Java.IO.File(pathToNewFile_indivisual);
+                    Java.IO.File toInstallAppFile = new Java.IO.File(downloadPath);
 
 
                     if ((int)Build.VERSION.SdkInt >= 24)
@@ -290,7 +303,7 @@ namespace ZENSANIA.Droid.DependencyImpl
                     else
                     {
                         Intent promptInstall = new Intent(Intent.ActionView)
-                            .SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(pathToNewFile_indivisual)), "application/vnd.android.package-archive");
+                            .SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(downloadPath)), "application/vnd.android.package-archive");
                         Xamarin.Forms.Forms.Context.StartActivity(promptInstall);
 
                         App.myAppsViewModel.DownloadForAndroidStarted = true;
@@ -306,16 +319,20 @@ namespace ZENSANIA.Droid.DependencyImpl
             {
                 if (OnFileDownloaded != null)
                 {
-                    OnFileDownloaded(this, new DownloadEventArgs(false, ID));
+                    OnFileDownloaded(this, new DownloadEventArgs(false, downloadID));
                 }
 
-                webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                webClient.DownloadFileCompleted -= Completed;
+                client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                client.DownloadFileCompleted -= CompletedIndivisualApp;
             }
         }
 
         async void Completed_new(object sender, System.ComponentModel.AsyncCompletedEventArgs e)
         {
+            // The client that finished, with its download's ID and file; another download may have
+            // started since.
+            var client = (System.Net.WebClient)sender;
+            var (downloadID, downloadPath) = downloads[client];
             try
             {
 
@@ -323,20 +340,20 @@ namespace ZENSANIA.Droid.DependencyImpl
                 {
                     if (OnFileDownloaded != null)
                     {
-                        OnFileDownloaded(this, new DownloadEventArgs(false, ID));
+                        OnFileDownloaded(this, new DownloadEventArgs(false, downloadID));
                     }
-                    webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                    webClient.DownloadFileCompleted -= Completed;
+                    client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                    client.DownloadFileCompleted -= Completed_new;
                     return;
                 }
 
                 if (e.Cancelled)
                 {
-                    webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                    webClient.DownloadFileCompleted -= Completed;
+                    client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                    client.DownloadFileCompleted -= Completed_new;
 
                     webClient = new System.Net.WebClient();
-                    webClient.Dispose();
+                    client.Dispose();
 
                     return;
                 }
@@ -345,16 +362,16 @@ namespace ZENSANIA.Droid.DependencyImpl
                 {
                     if (OnFileDownloaded != null)
                     {
-                        OnFileDownloaded(this, new DownloadEventArgs(true, ID));
+                        OnFileDownloaded(this, new DownloadEventArgs(true, downloadID));
                     }
 
 
-                    webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                    webClient.DownloadFileCompleted -= Completed;
+                    client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                    client.DownloadFileCompleted -= Completed_new;
 
                     iPorgress = 0;
                     await System.Threading.Tasks.Task.Delay(3000);
-                    Java.IO.File toInstallAppFile = new Java.IO.File(pathToNewFile_new);
+                    Java.IO.File toInstallAppFile = new Java.IO.File(downloadPath);
 
 
                     if ((int)Build.VERSION.SdkInt >= 24)
@@ -374,7 +391,7 @@ namespace ZENSANIA.Droid.DependencyImpl
                     else
                     {
                         Intent promptInstall = new Intent(Intent.ActionView)
-                            .SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(pathToNewFile_new)), "application/vnd.android.package-archive");
+                            .SetDataAndType(Android.Net.Uri.FromFile(new Java.IO.File(downloadPath)), "application/vnd.android.package-archive");
                         Xamarin.Forms.Forms.Context.StartActivity(promptInstall);
                         App.myAppsViewModel.AndroidUpdateAll();
                     }
@@ -389,11 +406,11 @@ namespace ZENSANIA.Droid.DependencyImpl
             {
                 if (OnFileDownloaded != null)
                 {
-                    OnFileDownloaded(this, new DownloadEventArgs(false, ID));
+                    OnFileDownloaded(this, new DownloadEventArgs(false, downloadID));
                 }
 
-                webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
-                webClient.DownloadFileCompleted -= Completed;
+                client.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
+                client.DownloadFileCompleted -= Completed_new;
             }
         }
 
@@ -405,8 +422,8 @@ namespace ZENSANIA.Droid.DependencyImpl
                 webClient.CancelAsync();
                 webClient.DownloadProgressChanged -= WebClient_DownloadProgressChanged;
                 webClient.DownloadFileCompleted -= Completed;
-                webClient = new System.Net.WebClient();
                 webClient.Dispose();
+                webClient = new System.Net.WebClient();
             }
             catch (System.Exception e1)
             {
@@ -423,7 +440,7 @@ namespace ZENSANIA.Droid.DependencyImpl
                     if (e.ProgressPercentage <= 100)
                     {
                         System.Console.WriteLine("########################################### Progress AppID  " + ID.ToString()+"   ##################################");
-                        iPorgress = (int)System.Math.Round((double)(100 * e.BytesReceived) / TotalBytes);
+                        iPorgress = TotalBytes > 0 ? (int)System.Math.Round((double)(100 * e.BytesReceived) / TotalBytes) : e.ProgressPercentage;
 
                         if (iPorgress == 0 || iPorgress == 5 || iPorgress == 10 || iPorgress == 15 || iPorgress == 20 || iPorgress == 25 || iPorgress == 30 || iPorgress == 35 || iPorgress == 40 || iPorgress == 45 || iPorgress == 50 ||
                             iPorgress == 55 || iPorgress == 60 || iPorgress == 65 || iPorgress == 70 || iPorgress == 75 || iPorgress == 80 || iPorgress == 85 || iPorgress == 90 || iPorgress == 95 || iPorgress == 100)

@@ -6,7 +6,7 @@ namespace ZENSANIA.Converter
 {
     /// <summary>
     /// Handles only ImageSource members. Reading always gives null, so images are never restored
-    /// from JSON, and writing emits nothing.
+    /// from JSON, and writing emits null.
     /// </summary>
     public class ImageSourceConverter : JsonConverter
     {
@@ -22,6 +22,7 @@ namespace ZENSANIA.Converter
 
         public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)
         {
+            writer.WriteNull();
         }
     }
 }

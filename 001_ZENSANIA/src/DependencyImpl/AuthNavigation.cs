@@ -91,12 +91,12 @@ namespace ZENSANIA.DependencyImpl
                                         DataModel.userdetails.Table[0].curLoginDateTime = DateTime.Now;
                                         var model = new LandingPageReq();
                                         // The user ID falls back to 0 when User_ID is empty.
-                                        model.mobileAttributes.UserId = DataModel.userdetails.Table == null || string.IsNullOrEmpty(DataModel.userdetails.Table[0].User_ID) ? 0 : Convert.ToInt16(DataModel.userdetails.Table[0].User_ID);
+                                        model.mobileAttributes.UserId = DataModel.userdetails.Table == null || string.IsNullOrEmpty(DataModel.userdetails.Table[0].User_ID) ? 0 : Convert.ToInt32(DataModel.userdetails.Table[0].User_ID);
                                         // Any idiom other than Phone is reported as "Tab", and any
                                         // platform other than iOS as "Android".
                                         model.mobileAttributes.DeviceType = Device.Idiom == TargetIdiom.Phone ? "Phone" : "Tab";
                                         model.mobileAttributes.DeviceOS = Device.RuntimePlatform == "iOS" ? "iOS" : "Android";
-                                        model.mobileAttributes.UserDesignation = Convert.ToInt16(DataModel.userdetails.Table[0].User_Designation);
+                                        model.mobileAttributes.UserDesignation = Convert.ToInt32(DataModel.userdetails.Table[0].User_Designation);
                                         // Only the first page of the landing list is requested
                                         // here.
                                         model.mobileAttributes.PageNo = 1;
@@ -153,12 +153,15 @@ namespace ZENSANIA.DependencyImpl
                         // No connection at the start: closes the popup on top and shows an alert.
                         await Application.Current.MainPage.Navigation.PopPopupAsync();
 
-                        await Application.Current.MainPage.Navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Internal Server Error", null, "Ok", 0, true, TextAlignment.Center));
+                        await Application.Current.MainPage.Navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Please check your internet connection", null, "Ok", 0, true, TextAlignment.Center));
                 }
             }
             catch (Exception ex)
             {
-                throw ex;
+                // Shown as the other failures here are; a throw would leave this async void method
+                // and end the app.
+                _ = ex;
+                await Application.Current.MainPage.Navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Internal Server Error", null, "Ok", 0, true, TextAlignment.Center));
             }
         }
         public void NavigateToBackPage(bool isNavFromMainPage = false)

@@ -44,8 +44,7 @@ namespace ZENSANIA.Helpers
             // current stored value. An empty or "null" string gives a null list, and the next line
             // then throws.
             List<AppData> getLocalData = JsonConvert.DeserializeObject<List<AppData>>(dataString);
-            // Convert.ToInt16 throws OverflowException for IDs above 32767 or below -32768.
-            var isExist = getLocalData.Where(a => a.ID == Convert.ToInt16(appInfo.ID)).FirstOrDefault();
+            var isExist = getLocalData.Where(a => a.ID == Convert.ToInt32(appInfo.ID)).FirstOrDefault();
             if (isExist != null)
             {
                 // The old record is dropped and appInfo is added in its place. The AppVersion set

@@ -53,7 +53,7 @@ namespace ZENSANIA.Helpers
             List<RecentlyUpdatedAppData> apps = JsonConvert.DeserializeObject<List<RecentlyUpdatedAppData>>(updatedApps);
             if (apps != null)
             {
-                var appDetail = apps.Where(a => a.ID == Convert.ToInt16(appInfo.ID)).FirstOrDefault();
+                var appDetail = apps.Where(a => a.ID == Convert.ToInt32(appInfo.ID)).FirstOrDefault();
                 if (appDetail != null)
                 {
                     apps.Remove(appDetail);                    
@@ -93,7 +93,7 @@ namespace ZENSANIA.Helpers
                 {
                     foreach (var item in OldApps)
                     {
-                            var appDetail = apps.Where(a => a.ID == Convert.ToInt16(item.ID)).FirstOrDefault();
+                            var appDetail = apps.Where(a => a.ID == Convert.ToInt32(item.ID)).FirstOrDefault();
                             if (appDetail != null)
                             {
                                 apps.Remove(appDetail);

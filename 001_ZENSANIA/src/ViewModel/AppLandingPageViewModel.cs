@@ -117,13 +117,12 @@ namespace ZENSANIA.ViewModel
         /// Loads the catalogue page by page until the service has no more, then shows it in
         /// sections. Gives the apps loaded, or null when the first page could not be had.
         /// </summary>
-        public List<Apps> LoadAppLandingPageLists()
+        public async Task<List<Apps>> LoadAppLandingPageLists()
         {
             var apps = new List<Apps>();
             for (int pageNo = 1; ; pageNo++)
             {
-                // The catalogue call blocks until it has its answer, so its task is complete here.
-                var page = WebServiceMethods.GetAppLandingPageLists(LandingRequest(pageNo)).Result;
+                var page = await WebServiceMethods.GetAppLandingPageLists(LandingRequest(pageNo));
                 if (page == null || page.Count == 0)
                 {
                     break;
@@ -140,9 +139,9 @@ namespace ZENSANIA.ViewModel
             return allApps;
         }
 
-        public Task<bool> ReloadUpdatedData()
+        public async Task<bool> ReloadUpdatedData()
         {
-            return Task.FromResult(LoadAppLandingPageLists() != null);
+            return await LoadAppLandingPageLists() != null;
         }
 
         LandingPageReq LandingRequest(int pageNo)

@@ -139,8 +139,7 @@ namespace ZENSANIA.ViewModel
             catch (Exception ex)
             {
                 navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator"));
-                Task.Delay(2000);
-                navigation.PopPopupAsync();
+                Task.Delay(2000).ContinueWith(t => Device.BeginInvokeOnMainThread(() => navigation.PopPopupAsync()));
 
             }
         }

@@ -172,6 +172,8 @@ namespace ZENSANIA.ViewModel
                     await _navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator", null, "", 0, false, TextAlignment.Center));
                     await Task.Delay(2000);
                     await _navigation.PopPopupAsync(true);
+                    // Then the "Please Wait..." popup under the alert.
+                    await _navigation.PopPopupAsync(true);
                 }
             }
             catch (Exception ex)
@@ -179,6 +181,9 @@ namespace ZENSANIA.ViewModel
                 await _navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator", null, "", 0, false, TextAlignment.Center));
                 await Task.Delay(2000);
                 await _navigation.PopPopupAsync(true);
+                // Then the "Please Wait..." popup, if the failure came before it was closed.
+                if (PopupNavigation.Instance.PopupStack.LastOrDefault() is AuthLoadingPopup)
+                    await _navigation.PopPopupAsync(true);
             }
         }
         /// <summary>
@@ -327,7 +332,7 @@ namespace ZENSANIA.ViewModel
                 {
                     // Recent entries are keyed by App_ID converted to a 16-bit integer. An ID
                     // outside that range throws, and the catch below then skips all the deletions.
-                    var itemRecent = recentupdatedlist.Where(a => a.ID == Convert.ToInt16(item.App_ID)).FirstOrDefault();
+                    var itemRecent = recentupdatedlist.Where(a => a.ID == Convert.ToInt32(item.App_ID)).FirstOrDefault();
                     if (itemRecent != null)
                     {
                         recentListToRemove.Add(itemRecent);
@@ -427,7 +432,7 @@ namespace ZENSANIA.ViewModel
                     {
                         RecentlyUpdatedAppData recentlyUpdatedAppData = new RecentlyUpdatedAppData();
                         recentlyUpdatedAppData.AppTitle = obj.APP_TITLE;
-                        recentlyUpdatedAppData.ID = Convert.ToInt16(obj.App_ID);
+                        recentlyUpdatedAppData.ID = Convert.ToInt32(obj.App_ID);
                         recentlyUpdatedAppData.PackageName = obj.Package_Name;
                         recentlyUpdatedAppData.UpdatedDate = DateTime.Now;
                         recentlyUpdatedAppData.AppLogo = obj.App_logo.ToString().Replace("Uri:", "").Trim();
@@ -454,7 +459,8 @@ namespace ZENSANIA.ViewModel
                             await Task.Delay(45000);
 
 
-                            Task.Run(async () =>
+                            // The lists are bound to the page, so they change on the main thread.
+                            Device.BeginInvokeOnMainThread(() =>
                             {
                                 // The check skips the move if a refresh or another path has
                                 // already taken the app out of the pending list.
@@ -582,7 +588,7 @@ namespace ZENSANIA.ViewModel
 
                                 RecentlyUpdatedAppData recentlyUpdatedAppData = new RecentlyUpdatedAppData();
                                 recentlyUpdatedAppData.AppTitle = item.APP_TITLE;
-                                recentlyUpdatedAppData.ID = Convert.ToInt16(item.App_ID);
+                                recentlyUpdatedAppData.ID = Convert.ToInt32(item.App_ID);
                                 recentlyUpdatedAppData.PackageName = item.Package_Name;
                                 recentlyUpdatedAppData.UpdatedDate = DateTime.Now;
                                 recentlyUpdatedAppData.AppLogo = item.App_logo.ToString().Replace("Uri:", "").Trim();
@@ -767,7 +773,7 @@ namespace ZENSANIA.ViewModel
                         IsUpdatedallVisible = false;
                         RecentlyUpdatedAppData recentlyUpdatedAppData = new RecentlyUpdatedAppData();
                         recentlyUpdatedAppData.AppTitle = androidAppTobeUpdated[appIndex].APP_TITLE;
-                        recentlyUpdatedAppData.ID = Convert.ToInt16(androidAppTobeUpdated[appIndex].App_ID);
+                        recentlyUpdatedAppData.ID = Convert.ToInt32(androidAppTobeUpdated[appIndex].App_ID);
                         recentlyUpdatedAppData.PackageName = androidAppTobeUpdated[appIndex].Package_Name;
                         recentlyUpdatedAppData.UpdatedDate = DateTime.Now;
                         recentlyUpdatedAppData.AppLogo = androidAppTobeUpdated[appIndex].App_logo.ToString().Replace("Uri:", "").Trim();
@@ -777,7 +783,7 @@ namespace ZENSANIA.ViewModel
 
                         android_app = androidAppTobeUpdated[appIndex];
                         android_recentlyUpdatedAppData = recentlyUpdatedAppData;
-                        App.downloader.DownloadFile_new(androidAppTobeUpdated[appIndex].App_URL, androidAppTobeUpdated[appIndex].APP_TITLE.TrimEnd(), Convert.ToInt16(androidAppTobeUpdated[appIndex].App_ID));
+                        App.downloader.DownloadFile_new(androidAppTobeUpdated[appIndex].App_URL, androidAppTobeUpdated[appIndex].APP_TITLE.TrimEnd(), Convert.ToInt32(androidAppTobeUpdated[appIndex].App_ID));
                         var a = UpdatedAppList.Where(c => c.App_ID == androidAppTobeUpdated[appIndex].App_ID).FirstOrDefault();
                         if (a != null)
                         {
@@ -808,7 +814,8 @@ namespace ZENSANIA.ViewModel
             }
             catch (Exception ex)
             {
-
+                // A download that cannot start releases the lock, as the end of the queue does.
+                isAndroidIndividualUpdateEnable = true;
             }
         }
 
@@ -851,7 +858,7 @@ namespace ZENSANIA.ViewModel
             try
             {
                 AppData appdata = new AppData();
-                appdata.ID = Convert.ToInt16(item.App_ID);
+                appdata.ID = Convert.ToInt32(item.App_ID);
                 appdata.AppTitle = item.APP_TITLE.Replace("\r\n", "").Replace("\r", "").Replace("\n", "");
                 appdata.AppVersion = item.App_CurrentVersion;
 

@@ -215,9 +215,9 @@ namespace ZENSANIA.ViewModel
                 // Defaults matching the guest layout; both branches below overwrite them anyway.
                 ChangePinheight = 0;
                 Translationy = -12;
-                // Guest state decides the final menu and overrides the earlier generic-login
-                // check: a signed-in user always sees Change PIN. A 25-unit row with offset -1 is
-                // used when it shows; height 0 with offset -12 is used when it is hidden.
+                // Guest state decides the final menu: a signed-in user sees Change PIN unless the
+                // sign-in was a generic login. A 25-unit row with offset -1 is used when it shows;
+                // height 0 with offset -12 is used when it is hidden.
                 if (App.ISGuestUser)
                 {
                     IsLogin = true;
@@ -230,17 +230,16 @@ namespace ZENSANIA.ViewModel
                 {
                     IsLogin = false;
                     IsLogout = true;
-                    IsChangePinVisible = true;
-                    ChangePinheight = 25;
-                    Translationy = -1;
+                    IsChangePinVisible = !PinDataModel.IsGenericLogin;
+                    ChangePinheight = PinDataModel.IsGenericLogin ? 0 : 25;
+                    Translationy = PinDataModel.IsGenericLogin ? -12 : -1;
                 }
 
             }
             catch (Exception ex)
             {
                 navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator"));
-                Task.Delay(2000);
-                navigation.PopPopupAsync();
+                Task.Delay(2000).ContinueWith(t => Device.BeginInvokeOnMainThread(() => navigation.PopPopupAsync()));
             }
         }
         async void MyAppsClickedAsync(object obj)

@@ -63,8 +63,7 @@ namespace ZENSANIA.Views
             {
 
                 this.Navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator", null, string.Empty, 0));
-                Task.Delay(2000);
-                this.Navigation.PopPopupAsync();
+                Task.Delay(2000).ContinueWith(t => Device.BeginInvokeOnMainThread(() => this.Navigation.PopPopupAsync()));
             }
         }
         protected override bool OnBackButtonPressed()
@@ -91,8 +90,7 @@ namespace ZENSANIA.Views
             {
                 App.IsAppDetailScreen = false;
                 this.Navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator", null, string.Empty, 0));
-                Task.Delay(2000);
-                this.Navigation.PopPopupAsync();
+                Task.Delay(2000).ContinueWith(t => Device.BeginInvokeOnMainThread(() => this.Navigation.PopPopupAsync()));
             }
             // Returning true marks Back as handled, so the platform default never runs and only
             // the pops above leave the page.

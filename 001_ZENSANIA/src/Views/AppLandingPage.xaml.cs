@@ -46,8 +46,7 @@ namespace ZENSANIA.Views
             catch (Exception exe)
             {
                 Navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator", null, "", 0, false));
-                Task.Delay(2000);
-                Navigation.PopPopupAsync();
+                Task.Delay(2000).ContinueWith(t => Device.BeginInvokeOnMainThread(() => Navigation.PopPopupAsync()));
             }
         }
         /// <summary>
@@ -96,8 +95,7 @@ namespace ZENSANIA.Views
             catch (Exception exe)
             {
                 Navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator", null, "", 0, false));
-                Task.Delay(2000);
-                Navigation.PopPopupAsync();
+                Task.Delay(2000).ContinueWith(t => Device.BeginInvokeOnMainThread(() => Navigation.PopPopupAsync()));
             }
             // Returning true marks the back press as handled, so the page is never popped by the
             // system.
@@ -120,7 +118,7 @@ namespace ZENSANIA.Views
                 // next appearance.
                 if (!string.IsNullOrEmpty(ZENSANIA.Service.WebService.ServiceConstants.NotificationAppID))
                 {
-                    var appDetails = VMAppLandingPageViewModel.LoadAppLandingPageLists();
+                    var appDetails = await VMAppLandingPageViewModel.LoadAppLandingPageLists();
                     if (appDetails != null && appDetails.Count > 0)
                     {
                         ZENSANIA.Service.WebService.ServiceConstants.NotificationAppID = string.Empty;

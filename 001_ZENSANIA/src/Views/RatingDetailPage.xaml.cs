@@ -79,8 +79,7 @@ namespace ZENSANIA.Views
             catch (Exception)
             {
                 Navigation.PushPopupAsync(new PinAuthentication.Views.AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator", null, "", 0, false, TextAlignment.Center), true);
-                Task.Delay(2000);
-                Navigation.PopPopupAsync(true);
+                Task.Delay(2000).ContinueWith(t => Device.BeginInvokeOnMainThread(() => Navigation.PopPopupAsync(true)));
             }
         }
 
@@ -94,15 +93,18 @@ namespace ZENSANIA.Views
             {
                 Device.BeginInvokeOnMainThread(async () =>
                 {
-                    vm.BackButtonCheck(this);
+                    // A page whose constructor failed has no view model; back then just leaves it.
+                    if (vm == null)
+                        await Navigation.PopAsync();
+                    else
+                        vm.BackButtonCheck(this);
                     return;
                 });
             }
             catch (Exception)
             {
                 Navigation.PushPopupAsync(new PinAuthentication.Views.AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator", null, "", 0, false, TextAlignment.Center), true);
-                Task.Delay(2000);
-                Navigation.PopPopupAsync(true);
+                Task.Delay(2000).ContinueWith(t => Device.BeginInvokeOnMainThread(() => Navigation.PopPopupAsync(true)));
             }
             return true;
         }

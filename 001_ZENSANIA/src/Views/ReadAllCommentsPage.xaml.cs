@@ -25,8 +25,7 @@ namespace ZENSANIA.Views
             {
                 // If the page fails to build, a short alert is shown and then dismissed.
                 Navigation.PushPopupAsync(new PinAuthentication.Views.AuthAlertPopup("ZENSANIA", null, "Something went wrong. Please contact administrator", null, "", 0, false, TextAlignment.Center), true);
-                Task.Delay(2000);
-                Navigation.PopPopupAsync(true);
+                Task.Delay(2000).ContinueWith(t => Device.BeginInvokeOnMainThread(() => Navigation.PopPopupAsync(true)));
             }
         }
     }
