@@ -39,6 +39,29 @@ namespace Tests
         }
 
         [Fact]
+        public void TheUnderlineColourReachesEachBox()
+        {
+            var otp = new OTPEntry { EntryUnderlineColor = "#FF0000" };
+            for (var i = 1; i <= 6; i++)
+                Assert.Equal(Color.FromHex("#FF0000"), otp.FindByName<BoxView>("BoxView" + i).BackgroundColor);
+        }
+
+        [Fact]
+        public void ABoxKeepsOneDigitWhenSeveralArePasted()
+        {
+            PinEntry pin = null;
+            var screen = TestActivity.Show(() => new ContentPage { Content = pin = new PinEntry() });
+            screen.Do("type Pin1 3");
+            screen.Do("type Pin1 3456");
+            Assert.Equal("6", pin.EntryText);
+
+            OTPEntry otp = null;
+            screen = TestActivity.Show(() => new ContentPage { Content = otp = new OTPEntry() });
+            screen.Do("type Pin1 12");
+            Assert.Equal("", otp.FindByName<Entry>("Pin1").Text);
+        }
+
+        [Fact]
         public void LoginAndSkipEachRaiseActionEventWithTheTappedButton()
         {
             var tapped = new List<string>();

@@ -24,7 +24,7 @@ namespace PinAuthentication.Controls
         /// A hex colour string for the six underline BoxViews. Default "#000000".
         /// </summary>
         public static readonly BindableProperty EntryUnderlineColorProperty =
-            BindableProperty.Create(nameof(EntryUnderlineColor), typeof(string), typeof(OTPEntry), "#000000", BindingMode.TwoWay);
+            BindableProperty.Create(nameof(EntryUnderlineColor), typeof(string), typeof(OTPEntry), "#000000", BindingMode.TwoWay, propertyChanged: EntryUnderlineColorPropertyChanged);
 
         /// <summary>
         /// Box width as a string, parsed to a double for each box's container. Default "30".
@@ -229,9 +229,9 @@ namespace PinAuthentication.Controls
                     }
                     else if (e.NewTextValue.Length > 1 && Regex.IsMatch(e.NewTextValue.ToString(), @"^[0-9]{2,5}$"))
                     {
-                        // If OldTextValue is null, ToString throws and the catch below ends the
-                        // handler before EntryText is updated.
-                        if (!string.IsNullOrEmpty(e.OldTextValue.ToString()))
+                        // A box that never held text (OldTextValue null) is cleared, as an empty
+                        // one is.
+                        if (!string.IsNullOrEmpty(e.OldTextValue))
                         {
                             Pin1.Text = entry.Text.Substring(0, 1);
                             isTextChanged = true;
@@ -297,7 +297,7 @@ namespace PinAuthentication.Controls
                     }
                     else if (e.NewTextValue.Length > 1 && Regex.IsMatch(e.NewTextValue.ToString(), @"^[0-9]{2,5}$"))
                     {
-                        if (!string.IsNullOrEmpty(e.OldTextValue.ToString()))
+                        if (!string.IsNullOrEmpty(e.OldTextValue))
                         {
                             Pin2.Text = entry.Text.Substring(0, 1);
                             isTextChanged = true;
@@ -361,7 +361,7 @@ namespace PinAuthentication.Controls
                     }
                     else if (e.NewTextValue.Length > 1 && Regex.IsMatch(e.NewTextValue.ToString(), @"^[0-9]{2,5}$"))
                     {
-                        if (!string.IsNullOrEmpty(e.OldTextValue.ToString()))
+                        if (!string.IsNullOrEmpty(e.OldTextValue))
                         {
                             Pin3.Text = entry.Text.Substring(0, 1);
                             isTextChanged = true;
@@ -425,7 +425,7 @@ namespace PinAuthentication.Controls
                     }
                     else if (e.NewTextValue.Length > 1 && Regex.IsMatch(e.NewTextValue.ToString(), @"^[0-9]{2,5}$"))
                     {
-                        if (!string.IsNullOrEmpty(e.OldTextValue.ToString()))
+                        if (!string.IsNullOrEmpty(e.OldTextValue))
                         {
                             Pin4.Text = entry.Text.Substring(0, 1);
                             isTextChanged = true;
@@ -489,7 +489,7 @@ namespace PinAuthentication.Controls
                     }
                     else if (e.NewTextValue.Length > 1 && Regex.IsMatch(e.NewTextValue.ToString(), @"^[0-9]{2,5}$"))
                     {
-                        if (!string.IsNullOrEmpty(e.OldTextValue.ToString()))
+                        if (!string.IsNullOrEmpty(e.OldTextValue))
                         {
                             Pin5.Text = entry.Text.Substring(0, 1);
                             isTextChanged = true;
@@ -556,7 +556,7 @@ namespace PinAuthentication.Controls
                     }
                     else if (e.NewTextValue.Length > 1 && Regex.IsMatch(e.NewTextValue.ToString(), @"^[0-9]{2,5}$"))
                     {
-                        if (!string.IsNullOrEmpty(e.OldTextValue.ToString()))
+                        if (!string.IsNullOrEmpty(e.OldTextValue))
                         {
                             Pin6.Text = entry.Text.Substring(0, 1);
 

@@ -340,8 +340,8 @@ namespace PinAuthentication.Controls
         #region Entry Text Change event
         /// <summary>
         /// Keeps one character per box. If a box that held "3" becomes "37", IndexOf("3") gives 0,
-        /// and Remove(0, 1) leaves "7", the newest keystroke. Assigning Text re-enters this handler
-        /// with a single character.
+        /// and Remove(0, 1) leaves "7", the newest keystroke. Assigning Text re-enters this handler;
+        /// when the old text is no longer in the box (several digits pasted), its last one is kept.
         /// </summary>
         private void Pin1_TextChanged(object sender, TextChangedEventArgs e)
         {
@@ -353,7 +353,7 @@ namespace PinAuthentication.Controls
                     if (!string.IsNullOrEmpty(e.OldTextValue) && !string.IsNullOrEmpty(e.NewTextValue) && e.NewTextValue.Length > 1)
                     {
                         var index = entry.Text.IndexOf(e.OldTextValue);
-                        this.Pin1.Text = entry.Text.Remove(index, 1);
+                        this.Pin1.Text = index < 0 ? entry.Text.Substring(entry.Text.Length - 1) : entry.Text.Remove(index, 1);
                     }
 
                     // Set before the focus move so that this box's Unfocused handler keeps
@@ -386,7 +386,7 @@ namespace PinAuthentication.Controls
                     if (!string.IsNullOrEmpty(e.NewTextValue) && !string.IsNullOrEmpty(e.OldTextValue) && e.NewTextValue.Length > 1)
                     {
                         var index = entry.Text.IndexOf(e.OldTextValue);
-                        this.Pin2.Text = entry.Text.Remove(index, 1);
+                        this.Pin2.Text = index < 0 ? entry.Text.Substring(entry.Text.Length - 1) : entry.Text.Remove(index, 1);
                     }
 
                     isTextChanged = true;
@@ -423,7 +423,7 @@ namespace PinAuthentication.Controls
                     if (!string.IsNullOrEmpty(e.NewTextValue) && !string.IsNullOrEmpty(e.OldTextValue) && e.NewTextValue.Length > 1)
                     {
                         var index = entry.Text.IndexOf(e.OldTextValue);
-                        this.Pin3.Text = entry.Text.Remove(index, 1);
+                        this.Pin3.Text = index < 0 ? entry.Text.Substring(entry.Text.Length - 1) : entry.Text.Remove(index, 1);
                     }
 
                     isTextChanged = true;
@@ -459,7 +459,7 @@ namespace PinAuthentication.Controls
                     if (!string.IsNullOrEmpty(e.NewTextValue) && !string.IsNullOrEmpty(e.OldTextValue) && e.NewTextValue.Length > 1)
                     {
                         var index = entry.Text.IndexOf(e.OldTextValue);
-                        this.Pin4.Text = entry.Text.Remove(index, 1);
+                        this.Pin4.Text = index < 0 ? entry.Text.Substring(entry.Text.Length - 1) : entry.Text.Remove(index, 1);
                     }
                     // Set before EntryText is rebuilt, so a binding observing completion sees it
                     // first.
