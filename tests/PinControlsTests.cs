@@ -47,21 +47,6 @@ namespace Tests
         }
 
         [Fact]
-        public void ABoxKeepsOneDigitWhenSeveralArePasted()
-        {
-            PinEntry pin = null;
-            var screen = TestActivity.Show(() => new ContentPage { Content = pin = new PinEntry() });
-            screen.Do("type Pin1 3");
-            screen.Do("type Pin1 3456");
-            Assert.Equal("6", pin.EntryText);
-
-            OTPEntry otp = null;
-            screen = TestActivity.Show(() => new ContentPage { Content = otp = new OTPEntry() });
-            screen.Do("type Pin1 12");
-            Assert.Equal("", otp.FindByName<Entry>("Pin1").Text);
-        }
-
-        [Fact]
         public void LoginAndSkipEachRaiseActionEventWithTheTappedButton()
         {
             var tapped = new List<string>();

@@ -113,6 +113,11 @@ namespace ZENSANIA
         /// Shared by every App instance. The constructor attaches its handlers to it.
         /// </summary>
         public static IDownloader downloader;
+
+        /// <summary>
+        /// The App whose handlers are attached to the downloader.
+        /// </summary>
+        static App downloaderApp;
         #endregion
 
         #region Properties
@@ -200,12 +205,13 @@ namespace ZENSANIA
                 else
                 {
                     downloader = DependencyService.Get<IDownloader>();
-                    // Remove the handlers before adding them so that, if DependencyService hands
-                    // back the same downloader to a later App instance, each event reaches this
-                    // App once and not twice. Removing a handler that was never attached does
-                    // nothing.
-                    downloader.OnFileDownloaded -= OnFileDownloaded;
-                    downloader.OnFileDownloadProgress -= Downloader_OnFileDownloadProgress;
+                    // Remove the handlers of the App that added them last before adding this
+                    // one's, so that, if DependencyService hands back the same downloader to a
+                    // later App instance (the activity recreated), each event reaches one App and
+                    // not two. Removing a handler that was never attached does nothing.
+                    downloader.OnFileDownloaded -= (downloaderApp ?? this).OnFileDownloaded;
+                    downloader.OnFileDownloadProgress -= (downloaderApp ?? this).Downloader_OnFileDownloadProgress;
+                    downloaderApp = this;
                     downloader.OnFileDownloaded += OnFileDownloaded;
                     downloader.OnFileDownloadProgress += Downloader_OnFileDownloadProgress;
                 }
