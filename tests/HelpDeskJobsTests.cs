@@ -1,6 +1,5 @@
 using System;
 using System.Globalization;
-using System.Linq;
 using HelpDesk.Model;
 using HelpDesk.Views;
 using Rg.Plugins.Popup.Extensions;

@@ -7,7 +7,6 @@ using StandIn;
 using Xamarin.Forms.Platform.Android;
 using Xunit;
 using ZENSANIA;
-using ZENSANIA.DependencyImpl;
 using ZENSANIA.Droid;
 using ZENSANIA.Droid.DependencyImpl;
 using ZENSANIA.Model.ServiceModel;

@@ -161,6 +161,7 @@ namespace ZENSANIA.Droid.DependencyImpl
             // started since.
             var client = (System.Net.WebClient)sender;
             var (downloadID, downloadPath) = downloads[client];
+            downloads.Remove(client);
             try
             {
 
@@ -245,6 +246,7 @@ namespace ZENSANIA.Droid.DependencyImpl
             // started since.
             var client = (System.Net.WebClient)sender;
             var (downloadID, downloadPath) = downloads[client];
+            downloads.Remove(client);
             try
             {
 
@@ -333,6 +335,7 @@ namespace ZENSANIA.Droid.DependencyImpl
             // started since.
             var client = (System.Net.WebClient)sender;
             var (downloadID, downloadPath) = downloads[client];
+            downloads.Remove(client);
             try
             {
 
