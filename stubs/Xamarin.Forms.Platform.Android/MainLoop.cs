@@ -80,9 +80,39 @@ namespace Xamarin.Forms.Platform.Android
 
         public void BeginInvoke(Action action) => queue.Add(action);
 
+        int operations;
+
+        // Work that a WebClient starts on this loop (an upload or download) until it has posted its
+        // completion; other async void methods report here too, and are not counted.
+        public override void OperationStarted()
+        {
+            if (FromWebClient())
+                Interlocked.Increment(ref operations);
+        }
+
+        public override void OperationCompleted()
+        {
+            if (FromWebClient())
+                Interlocked.Decrement(ref operations);
+        }
+
+        /// <summary>Whether the first caller past the framework's async plumbing is WebClient's code.</summary>
+        static bool FromWebClient()
+        {
+            foreach (var frame in new StackTrace(2).GetFrames())
+            {
+                var type = frame.GetMethod()?.DeclaringType;
+                var space = type?.Namespace ?? "";
+                if (space == "System.ComponentModel" || space.StartsWith("System.Runtime") || space.StartsWith("System.Threading"))
+                    continue;
+                return type == typeof(System.Net.WebClient) || type?.DeclaringType == typeof(System.Net.WebClient);
+            }
+            return false;
+        }
+
         /// <summary>
-        /// Runs what is posted until nothing more has come for idleMs and no web request is
-        /// waiting for its answer.
+        /// Runs what is posted until nothing more has come for idleMs and no web request, nor
+        /// WebClient's work, is waiting for its answer.
         /// </summary>
         public void Settle(int idleMs = 500)
         {
@@ -91,7 +121,7 @@ namespace Xamarin.Forms.Platform.Android
             {
                 if (queue.TryTake(out var action, idleMs))
                     Run(action);
-                else if (Requests.Waiting == 0)
+                else if (Requests.Waiting == 0 && Volatile.Read(ref operations) == 0)
                     return;
             }
         }
