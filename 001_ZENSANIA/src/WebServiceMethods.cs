@@ -754,7 +754,7 @@ namespace ZENSANIA
                 var response = await apiClient.GetServiceResponse(request);
                 // The response is unwrapped twice before parsing. Only the CommentID of the first
                 // Table row is returned, and an empty Table gives null.
-                JToken objtest = (JToken)JObject.Parse(JsonConvert.DeserializeObject(JsonConvert.DeserializeObject(response.ToString()).ToString()).ToString());
+                JToken objtest = JObject.Parse(JsonConvert.DeserializeObject(JsonConvert.DeserializeObject(response.ToString()).ToString()).ToString());
                 foreach (var item in objtest["Table"])
                 {
                     string ResultResponse = item["RESULTCODE"].ToString();
@@ -791,7 +791,7 @@ namespace ZENSANIA
                 var response = await apiClient.GetServiceResponse(request);
 
                 var jsonResponseModel = JsonConvert.DeserializeObject(response.ToString());
-                JToken objtest = (JToken)JObject.Parse(JsonConvert.DeserializeObject(response.ToString()).ToString());
+                JToken objtest = JObject.Parse(JsonConvert.DeserializeObject(response.ToString()).ToString());
                 // DeleteAppCommentResult is a string holding a JSON array. The STATUSCODE of its
                 // first row is returned.
                 JArray someobj = JArray.Parse(objtest["DeleteAppCommentResult"].ToString());
@@ -834,7 +834,7 @@ namespace ZENSANIA
                 // This response is parsed directly, with no string-literal unwrap as in the other
                 // endpoints. The result property is itself a string holding an array.
                 JToken objtest = JObject.Parse(response);
-                JArray someobj = JArray.Parse(((string)objtest["UpdateUserAppStatusResult"]).ToString());
+                JArray someobj = JArray.Parse((string)objtest["UpdateUserAppStatusResult"]);
                 foreach (var item in someobj)
                 {
                     string ResultResponse = item["RESULTCODE"].ToString();
@@ -900,7 +900,7 @@ namespace ZENSANIA
                 request.HttpMethod = HttpMethod.POST;
                 apiClient.Timeout = TimeSpan.FromMilliseconds(30000);
                 apiClient.ApiUrlBase = ServiceConstants.ZENSANIA_BASE_URL;
-                JToken objtest = (JToken)JObject.Parse(JsonConvert.DeserializeObject(JsonConvert.DeserializeObject((await apiClient.GetServiceResponse(request)).ToString()).ToString()).ToString());
+                JToken objtest = JObject.Parse(JsonConvert.DeserializeObject(JsonConvert.DeserializeObject((await apiClient.GetServiceResponse(request)).ToString()).ToString()).ToString());
                 // EditCommentResult is a string holding an object. Its Table array carries the
                 // status rows, and the first row's STATUSCODE is returned.
                 JToken someobj = JObject.Parse(objtest["EditCommentResult"].ToString());
@@ -941,7 +941,7 @@ namespace ZENSANIA
 
                 if (!string.IsNullOrEmpty(getAppVersionResult))
                 {
-                    JToken objtest = (JToken)JObject.Parse(JsonConvert.DeserializeObject(JsonConvert.DeserializeObject(getAppVersionResult.ToString()).ToString()).ToString());
+                    JToken objtest = JObject.Parse(JsonConvert.DeserializeObject(JsonConvert.DeserializeObject(getAppVersionResult.ToString()).ToString()).ToString());
                     JToken someobj = JObject.Parse(objtest["ForceUpdateResult"].ToString());
                     // When several rows are present, the last row's ForceUpdate value is the one
                     // converted.

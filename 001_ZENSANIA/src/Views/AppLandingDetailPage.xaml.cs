@@ -40,7 +40,7 @@ namespace ZENSANIA.Views
             try
             {
                 InitializeComponent();
-                carousel.ItemTemplate = new DataTemplate(() => new ap { parentValues = new object[] { this } }.LoadDataTemplate());
+                carousel.ItemTemplate = new DataTemplate(() => new PreviewImageTemplate { parentValues = new object[] { this } }.LoadDataTemplate());
 
                 currentApp = _currentApp;
                 // This self-reference is passed to the view model that OnAppearing rebuilds.

@@ -7,7 +7,7 @@ namespace ZENSANIA.Views
 {
     public partial class AppLandingDetailPage : ContentPage
     {
-        private sealed partial class ap
+        private sealed partial class PreviewImageTemplate
         {
             /// <summary>
             /// The elements the template is built under; FindInParents looks up "carousel" in
@@ -49,9 +49,7 @@ namespace ZENSANIA.Views
                 }
 
                 image.SetBinding(Element.ClassIdProperty, classIdPath);
-                // The cast lets any int through, so int.MaxValue is used even though it may not
-                // match a named LoadingPriority value.
-                image.LoadingPriority = (LoadingPriority)int.MaxValue;
+                image.LoadingPriority = LoadingPriority.Highest;
                 image.SetBinding(CachedImage.SourceProperty, sourcePath);
                 Grid.SetRow(image, 0);
                 Grid.SetColumn(image, column);
