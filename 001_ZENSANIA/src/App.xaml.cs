@@ -510,7 +510,7 @@ namespace ZENSANIA
                                 if (!string.IsNullOrEmpty(value))
                                 {
                                     await navigation.PopPopupAsync();
-                                    NavigateAuthPage.NavigateTo(Convert.ToInt32(4), navigation);
+                                    NavigateAuthPage.NavigateTo(4, navigation);
                                     await navigation.PushPopupAsync(new AuthAlertPopup("Logout", null, "Logged out successfully", null));
                                     DataModel.AppLandingPageLists = new List<ZENSANIA.Models.ServiceModel.Apps>();
                                     DataModel.AppLandingdetailPageData = new ZENSANIA.Models.ServiceModel.AppDetailpage();
@@ -741,7 +741,7 @@ namespace ZENSANIA
                             // The device ID and platform are encrypted with PinDataModel.PublicKey
                             // before being sent.
                             string deviceId = cry.OpenSSLEncrypt(PinDataModel.DeviceId, PinDataModel.PublicKey);
-                            string platformId = cry.OpenSSLEncrypt(Convert.ToString(Device.RuntimePlatform), PinDataModel.PublicKey);
+                            string platformId = cry.OpenSSLEncrypt(Device.RuntimePlatform, PinDataModel.PublicKey);
                             applicationRegister.deviceID = deviceId;
                             applicationRegister.devicePlatform = platformId;
                             applicationRegister.deviceRegistrationToken = Settings.IsRegistered;

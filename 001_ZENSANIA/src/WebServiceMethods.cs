@@ -208,8 +208,7 @@ namespace ZENSANIA
                 var dataString = JsonConvert.SerializeObject(landingPageReq, Formatting.Indented);
 
                 client.Headers["Content-type"] = "application/json; charset=utf-8";
-                var str = basicAuthentication;
-                client.Headers.Add("Authorization", str);
+                client.Headers.Add("Authorization", basicAuthentication);
 
                 // The upload is awaited, so the caller's thread is free until the reply arrives; a
                 // non-success status throws WebException, which the catch below handles.
@@ -405,8 +404,7 @@ namespace ZENSANIA
                 var dataString = JsonConvert.SerializeObject(appsDetailReq, Formatting.Indented);
 
                 client.Headers["Content-type"] = "application/json; charset=utf-8";
-                var str = basicAuthentication;
-                client.Headers.Add("Authorization", str);
+                client.Headers.Add("Authorization", basicAuthentication);
 
                 var webResponse = await client.UploadStringTaskAsync(ServiceConstants.ZENSANIA_BASE_URL + "/AppDetails", "POST", dataString);
                 // The body is a JSON string literal that wraps the real JSON. The first
@@ -468,8 +466,7 @@ namespace ZENSANIA
                 var dataString = JsonConvert.SerializeObject(appsDetailReq, Formatting.Indented);
 
                 client.Headers["Content-type"] = "application/json; charset=utf-8";
-                var str = basicAuthentication;
-                client.Headers.Add("Authorization", str);
+                client.Headers.Add("Authorization", basicAuthentication);
 
                 var webResponse = await client.UploadStringTaskAsync(ServiceConstants.ZENSANIA_BASE_URL + "/GetRatingGraph", "POST", dataString);
                 if (JsonConvert.DeserializeObject(webResponse.ToString()).ToString() != "No Results Found")
@@ -559,8 +556,7 @@ namespace ZENSANIA
                 var dataString = JsonConvert.SerializeObject(searchAppsReq, Formatting.Indented);
 
                 client.Headers["Content-type"] = "application/json; charset=utf-8";
-                var str = basicAuthentication;
-                client.Headers.Add("Authorization", str);
+                client.Headers.Add("Authorization", basicAuthentication);
 
                 var webResponse = await client.UploadStringTaskAsync(ServiceConstants.ZENSANIA_BASE_URL + "/MobileSearchApplication", "POST", dataString);
                 // The response is unwrapped in layers: first the outer string literal, then the

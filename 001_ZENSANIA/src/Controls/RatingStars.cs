@@ -67,8 +67,8 @@ namespace ZENSANIA.Controls
                 {
                     Orientation = StackOrientation.Horizontal,
                     HorizontalOptions = LayoutOptions.Start,
-                    Padding = new Thickness(0.0000000000),
-                    Spacing = 0.00000000000,
+                    Padding = new Thickness(0),
+                    Spacing = 0,
                     Children =
                     {
                         StarImages[0],

@@ -70,7 +70,7 @@ namespace ZENSANIA.DependencyImpl
                                 // PinDataModel.PublicKey as the passphrase. The token and login ID
                                 // are sent as they are.
                                 var encryptedDeviceId = cryptography.OpenSSLEncrypt(PinDataModel.DeviceId, PinDataModel.PublicKey);
-                                var encryptedPlatform = cryptography.OpenSSLEncrypt(Convert.ToString(Device.RuntimePlatform), PinDataModel.PublicKey);
+                                var encryptedPlatform = cryptography.OpenSSLEncrypt(Device.RuntimePlatform, PinDataModel.PublicKey);
 
                                 deviceModel.deviceID = encryptedDeviceId;
                                 deviceModel.devicePlatform = encryptedPlatform;

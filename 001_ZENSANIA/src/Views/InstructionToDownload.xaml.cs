@@ -59,7 +59,7 @@ namespace ZENSANIA.Views
                                     // The popup is popped before navigating, so the authentication
                                     // page opens without the instructions popup still stacked
                                     // above it.
-                                    NavigateAuthPage.NavigateTo(Convert.ToInt32(page));
+                                    NavigateAuthPage.NavigateTo(page);
                                 }
                             };
                     }
