@@ -202,7 +202,7 @@ namespace ZENSANIA.Droid.DependencyImpl
                     await System.Threading.Tasks.Task.Delay(3000);
                     Java.IO.File toInstallAppFile= new Java.IO.File(downloadPath);
 
-                    if ((int)Build.VERSION.SdkInt >= 24)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
                     {
                         
                         Android.Net.Uri FilePath = FileProvider.GetUriForFile(Xamarin.Forms.Forms.Context, Xamarin.Forms.Forms.Context.ApplicationContext.PackageName + ".fileprovider", toInstallAppFile);
@@ -288,7 +288,7 @@ namespace ZENSANIA.Droid.DependencyImpl
                     Java.IO.File toInstallAppFile = new Java.IO.File(downloadPath);
 
 
-                    if ((int)Build.VERSION.SdkInt >= 24)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
                     {
                         Android.Net.Uri apkURI = FileProvider.GetUriForFile(
                                                     Xamarin.Forms.Forms.Context,
@@ -377,7 +377,7 @@ namespace ZENSANIA.Droid.DependencyImpl
                     Java.IO.File toInstallAppFile = new Java.IO.File(downloadPath);
 
 
-                    if ((int)Build.VERSION.SdkInt >= 24)
+                    if (Build.VERSION.SdkInt >= BuildVersionCodes.N)
                     {
                         Android.Net.Uri apkURI = FileProvider.GetUriForFile(
                                                     Xamarin.Forms.Forms.Context,

@@ -23,7 +23,7 @@ namespace ZENSANIA.Droid.DependencyImpl
             if (inputMethodManager != null && context is Activity)
             {
                 var activity = context as Activity;
-                var token = (context as Activity).CurrentFocus?.WindowToken;
+                var token = activity.CurrentFocus?.WindowToken;
                 inputMethodManager.HideSoftInputFromWindow(token, HideSoftInputFlags.None);
 
                 activity.Window.DecorView.ClearFocus();

@@ -53,6 +53,7 @@ namespace Android.OS
 
     public enum BuildVersionCodes
     {
+        N = 24,
         P = 28,
     }
 
