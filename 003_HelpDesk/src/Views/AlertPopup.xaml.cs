@@ -45,7 +45,7 @@ namespace HelpDesk.Views
                         await PopupNavigation.PopAsync(true);
                         // Runs after the pop has finished, so navigation starts with the popup
                         // already gone.
-                        NavigateAuthPage.NavigateTo(Convert.ToInt32(page));
+                        NavigateAuthPage.NavigateTo(page);
                         return;
                     };
                 }

@@ -355,7 +355,7 @@ namespace HelpDesk.Views
                 // service receives the ISO date.
                 var stringdate = string.Format("{0:s}", SelectedDate);
 
-                scheduleCallback.ScheduledDate = Convert.ToString(stringdate);
+                scheduleCallback.ScheduledDate = stringdate;
 
                 ScheduleCallbackResp response = await WebServiceMethods.SubmitCallbackDetails(scheduleCallback);
                 await navigation.PopPopupAsync();

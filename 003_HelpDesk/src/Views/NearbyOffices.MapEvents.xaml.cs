@@ -46,7 +46,7 @@ namespace HelpDesk.Views
             
             // The search radius follows the current zoom because it is taken from the visible
             // region's radius.
-            List<HelpDeskCS> HelpDesk = GetHelpDeskOffice(e.Point, Convert.ToDouble(visibleRegion.Radius.Kilometers));
+            List<HelpDeskCS> HelpDesk = GetHelpDeskOffice(e.Point, visibleRegion.Radius.Kilometers);
 
             foreach (HelpDeskCS objHelpDeskCS in HelpDesk)
             {
@@ -70,7 +70,6 @@ namespace HelpDesk.Views
                         objNew.Title = LocationsVM.AllCustomPins[i].Label;
                         objNew.Address = LocationsVM.AllCustomPins[i].Address;
                         objNew.Longtitude = LocationsVM.AllCustomPins[i].Position.Longitude;
-                        objNew.Latitude = LocationsVM.AllCustomPins[i].Position.Latitude;
                         objNew.Latitude = LocationsVM.AllCustomPins[i].Position.Latitude;
                         HelpDesk.Add(objNew);
                     }
