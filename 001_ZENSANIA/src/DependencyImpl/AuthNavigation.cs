@@ -160,7 +160,6 @@ namespace ZENSANIA.DependencyImpl
             {
                 // Shown as the other failures here are; a throw would leave this async void method
                 // and end the app.
-                _ = ex;
                 await Application.Current.MainPage.Navigation.PushPopupAsync(new AuthAlertPopup("ZENSANIA", null, "Internal Server Error", null, "Ok", 0, true, TextAlignment.Center));
             }
         }

@@ -330,8 +330,8 @@ namespace ZENSANIA.ViewModel
 
                 foreach (Apps item in UpdatedAppList)
                 {
-                    // Recent entries are keyed by App_ID converted to a 16-bit integer. An ID
-                    // outside that range throws, and the catch below then skips all the deletions.
+                    // Recent entries are keyed by App_ID converted to an integer. An ID that is
+                    // not a number throws, and the catch below then skips all the deletions.
                     var itemRecent = recentupdatedlist.Where(a => a.ID == Convert.ToInt32(item.App_ID)).FirstOrDefault();
                     if (itemRecent != null)
                     {
