@@ -101,10 +101,14 @@ namespace Tests
             var shown = screen.Render();
             Assert.Contains("(GMT+05:30) Asia/Kolkata", shown);
             Assert.Contains("entry: +91 98220 12345", shown);
+            // The form's own date and time, in its default zone, which is already IST.
+            var vm = (RequestCallbackVM)screen.CurrentPage.BindingContext;
+            var chosen = vm.SelectedDate.Add(vm.SelectedTime);
             screen.Do("type Enter your incident details here Printer offline");
             Assert.Contains("Your request is sent", screen.Do("tap Submit"));
             Assert.Contains("page: IT Help", screen.Do("tap OK"));
-            Assert.Contains(HelpDeskService.Callbacks, c => c.GetProperty("IssueDetails").GetString() == "Printer offline" && c.GetProperty("RegionName").GetString() == "India");
+            Assert.Contains(HelpDeskService.Callbacks, c => c.GetProperty("IssueDetails").GetString() == "Printer offline" && c.GetProperty("RegionName").GetString() == "India"
+                && c.GetProperty("ISTDate").GetString() == chosen.Date.ToString("s") && c.GetProperty("ISTTime").GetString() == chosen.ToString("HH:mm"));
             Assert.True(DataModel.IsSSLRequired);
         }
 

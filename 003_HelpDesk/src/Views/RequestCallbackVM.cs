@@ -329,9 +329,10 @@ namespace HelpDesk.Views
                     // still sent.
                     TimeZoneInfo INDIAN_ZONE = TimeZoneInfo.FindSystemTimeZoneById("Asia/Calcutta");
                     // The selected time is in the chosen zone, whose id follows the "(GMT+hh:mm) "
-                    // label of SelectedZone.
+                    // label of SelectedZone; it is read as Unspecified whatever its Kind, because
+                    // ConvertTime refuses a Local time whose source zone is not the device's.
                     TimeZoneInfo selectedZone = TimeZoneInfo.FindSystemTimeZoneById(SelectedZone.Substring(SelectedZone.IndexOf(") ") + 2));
-                    DateTime dtInAnotherZone = TimeZoneInfo.ConvertTime(SelectedDate.Add(SelectedTime), selectedZone, INDIAN_ZONE);
+                    DateTime dtInAnotherZone = TimeZoneInfo.ConvertTime(DateTime.SpecifyKind(SelectedDate.Add(SelectedTime), DateTimeKind.Unspecified), selectedZone, INDIAN_ZONE);
 
                     // The "s" format gives a sortable ISO value such as "2024-01-05T00:00:00".
                     string date = string.Format("{0:s}", dtInAnotherZone.Date);
