@@ -172,13 +172,12 @@ namespace HelpDesk.Views
                             DependencyService.Get<ILocation>().OpenSetting();
                         }
                     }
-                    await Navigation.PopPopupAsync();
                 }
                 catch (Exception retryEx)
                 {
                     Microsoft.AppCenter.Crashes.Crashes.TrackError(retryEx);
-                    await Navigation.PopPopupAsync();
                 }
+                await Navigation.PopPopupAsync();
             }
         }
 
